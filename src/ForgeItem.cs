@@ -10,7 +10,7 @@ public class ForgeItem
 
     public static double PRICE_MULTIPLIER = 1.15;
 
-    public ForgeItem(ForgeCraftEnumerations.ForgingLevel _level, bool _unlocked, int _upgradeLevel)
+    public ForgeItem(ForgeCraftEnumerations.ForgingLevel _level, bool _unlocked, int _upgradeLevel = 0)
     {
         ForgingLevel = _level;
         Unlocked = _unlocked;
