@@ -2991,8 +2991,9 @@ public class GameManager : MonoBehaviour {
 
             AchievementsManager.Instance.OnPrestige();
 
-            DeletePrestigeData();
             SaveGame();
+            SaveManager.SetInt("prestige_load", 1);
+            DeletePrestigeData();
 
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
         }

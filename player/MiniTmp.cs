@@ -1,0 +1,1 @@
+static partial class Scenes { public static void Jumper() {} public static void Runner() {} public static void Smith() {} }
