@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's physics and camera, plainly: a collider is the box around its object's
 // position (its lossy scale as size), a Rigidbody falls under gravity and rests on a non-trigger collider
-// below it, OnCollisionEnter/OnTriggerEnter go to both objects when two boxes start to touch, raycasts
-// hit the boxes; the camera projects orthographically around its position. Nothing is rendered.
+// below it and is pushed out of one it has moved into (walls block it), OnCollisionEnter/OnTriggerEnter
+// go to both objects when two boxes start to touch, raycasts hit the boxes; the camera projects
+// orthographically around its position. Nothing is rendered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,6 +149,30 @@ namespace UnityEngine
                         }
                     }
                     rb.velocity = v;
+                    // a body overlapping a non-trigger collider (e.g. moved into it by its script) is
+                    // pushed out the shortest way, as the engine's solver does: walls block it sideways
+                    foreach (var o in cols)
+                    {
+                        if (o.isTrigger || o.transform.IsChildOf(t)) continue;
+                        var ob = o.Box();
+                        foreach (var c in own)
+                        {
+                            var b = c.Box();
+                            Vector3 push = Vector3.zero; float least = float.PositiveInfinity;
+                            for (int i = 0; i < 3; i++)
+                            {
+                                float lo = ob.max[i] - b.min[i], hi = b.max[i] - ob.min[i];
+                                float pen = Math.Min(lo, hi);
+                                if (pen <= 1e-3f) { least = float.NaN; break; }
+                                if (pen < least) { least = pen; push = Vector3.zero; push[i] = lo < hi ? lo : -hi; }
+                            }
+                            if (float.IsNaN(least)) continue;
+                            t.position += push;
+                            var pv = rb.velocity;
+                            for (int i = 0; i < 3; i++) if (push[i] != 0f && pv[i] * push[i] < 0f) pv[i] = 0f;
+                            rb.velocity = pv;
+                        }
+                    }
                 }
             }
             // contacts: a pair that starts to touch sends its event to both objects
