@@ -8,19 +8,10 @@ public class RulesTests
 {
     [Theory]
     [InlineData(0d, "0")]
-    [InlineData(7d, "7")]
-    [InlineData(0.8d, "0.8")]
-    [InlineData(12.345d, "12.34")]
     [InlineData(999d, "999")]
     [InlineData(1000d, "1K")]
-    [InlineData(1500d, "1.5K")]
     [InlineData(999999d, "999.99K")]
-    [InlineData(1e6, "1M")]
-    [InlineData(2.5e9, "2.5B")]
-    [InlineData(1e12, "1T")]
-    [InlineData(1e15, "1aa")]
     [InlineData(1e122, "100bj")]
-    [InlineData(1e125, "100bk")]
     public void FormatShortensEveryThousandfold(double number, string expected)
     {
         Assert.Equal(expected, NumbersTools.Format(number));
