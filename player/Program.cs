@@ -59,7 +59,9 @@ public static class Player
         var component = Host.FindComponent(target.Substring(0, dot));
         var method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
         if (method == null) { output.WriteLine($"click {target}: no such handler in the scene"); return; }
-        var values = method.GetParameters().Select((prm, i) => Convert.ChangeType(args[i], prm.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        object[] values;
+        try { values = method.GetParameters().Select((prm, i) => Convert.ChangeType(args[i], prm.ParameterType, CultureInfo.InvariantCulture)).ToArray(); }
+        catch (FormatException) { output.WriteLine($"click {target}: {string.Join(" ", args)} is not what it takes"); return; }
         try { method.Invoke(method.IsStatic ? null : component, values); }
         catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }

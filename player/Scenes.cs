@@ -165,6 +165,8 @@ static partial class Scenes
         Set(gm, "rubiesText", Obj("Rubies", hud));
         Set(gm, "netWorthText", Obj("NetWorth", hud));
         Set(netWorth, "target", hud.Find("NetWorth"));
+        Set(netWorth, "panel", Obj("Panel", netWorth.transform));
+        netWorth.transform.localPosition = new Vector3(0, -60, 0);
         Set(gm, "statsQuickInfo", Obj("StatsQuickInfo", hud));
         Set(gm, "speedUpSkillButton", Obj("SpeedUpSkill", hud));
         var forgeSlider = Add<Slider>("ForgeSlider", c);
@@ -227,6 +229,20 @@ static partial class Scenes
         Set(menu, "mainPanel", Obj("Main", menuPanel.transform));
         Set(menu, "helpPanel", Obj("Help", menuPanel.transform, false));
         Set(menu, "creditsPanel", Obj("Credits", menuPanel.transform, false));
+        Set(labels, "helpTitle", Obj("Title", menuPanel.transform.Find("Help")));
+        Set(labels, "creditsTitle", Obj("Title", menuPanel.transform.Find("Credits")));
+        // The settings' switches on the menu's main panel, each with its on/off image.
+        var settingsPanel = Obj("Settings", menuPanel.transform.Find("Main")).transform;
+        var settingsMenu = m.Find("SettingsMenu").GetComponent<SettingsMenu>();
+        foreach (var (name, image, label) in new[] { ("Music", "musicImage", "settMusic"), ("Sound", "soundImage", "settSound"),
+            ("BlacksmithControl", "bsControlImage", "controlBlacksmith"), ("Notifications", "notificationsImage", "settNotifications") })
+        {
+            var row = Obj(name, settingsPanel);
+            Set(settingsMenu, image, row);
+            Set(labels, label, Obj("Label", row.transform));
+        }
+        Set(m.Find("Snow").GetComponent<SnowParticlesManager>(), "buttonImage", Obj("Snow", settingsPanel));
+        Set(m.Find("Fireworks").GetComponent<FireworksParticleManager>(), "buttonImage", Obj("Fireworks", settingsPanel));
 
         // The panels the scripts open and close: hidden at start.
         Set(gm, "prestigePanel", Panel("PrestigePanel"));
@@ -236,12 +252,23 @@ static partial class Scenes
         for (int i = 1; i <= 3; i++) Set(purchaser, $"ticketPack{i}Price", Obj($"Pack{i}Price", ticketsPanel));
         Set(purchaser, "doublePricesPrice", shop.transform.Find("Perk6/Price"));
         Set(purchaser, "doubleAssistantsPrice", shop.transform.Find("Perk11/Price"));
-        Set(cloud, "cloudSavePanel", Panel("CloudSavePanel"));
+        var cloudPanel = Panel("CloudSavePanel");
+        Set(cloud, "cloudSavePanel", cloudPanel);
+        Set(cloud, "text", Obj("Text", cloudPanel));
         Set(iap, "panel", Panel("IapQuestionPanel"));
         Set(rate, "panel", Panel("RatePanel"));
         var giftPanel = Panel("DailyGiftPanel");
         Set(gift, "panel", giftPanel);
-        for (int i = 1; i <= 7; i++) Obj(i.ToString(), giftPanel).AddComponent<Button>();
+        for (int i = 1; i <= 10; i++)
+        {
+            var day = Obj(i.ToString(), giftPanel);
+            day.AddComponent<Button>().interactable = false;
+            Add<Text>("Text", day.transform);
+            Obj("Tick", day.transform, false);
+        }
+        var giftIcon = Obj("DailyGiftIcon", hud);
+        Set(gift, "giftImage", giftIcon);
+        Add<Text>("Text", Obj("Image", giftIcon.transform, false).transform);
         var gamesPanel = Panel("MiniGamesPanel");
         Set(games, "panel", gamesPanel);
         Set(games, "jumperPanel", Obj("Jumper", gamesPanel));
@@ -249,9 +276,13 @@ static partial class Scenes
         Set(games, "smitherPanel", Obj("Smither", gamesPanel));
         var missionsPanel = Panel("MissionsPanel");
         Set(missions, "panel", missionsPanel);
-        Set(missions, "mPanel", Many("Mission", 3, missionsPanel));
-        Set(labels, "missionBtns", Many("Finish", 3, missionsPanel));
-        var statsPanel = Panel("StatsPanel");
+        var missionList = Many("Mission", 3, missionsPanel);
+        Set(missions, "mPanel", missionList);
+        Set(labels, "missionBtns", Array.ConvertAll(missionList, mission => Obj("Finish", mission.transform, false)));
+        var missionsIcon = Obj("MissionsIcon", hud);
+        Set(missions, "icon", missionsIcon);
+        Add<Text>("Text", Obj("Image", missionsIcon.transform, false).transform);
+        var statsPanel = Obj("Stats", menuPanel.transform.Find("Main")).transform;
         Set(stats, "panel", statsPanel);
         var statLines = Many("Stat", 25, statsPanel);
         var statLabels = new GameObject[25];

@@ -100,6 +100,14 @@ public class AchievementsManager : MonoBehaviour {
         }
     }
 
+    public void Open() {
+        PanelToggle.OpenPanel(panel, PanelToggle.TransformMode.Scale);
+    }
+
+    public void StartClosing() {
+        PanelToggle.ClosePanel(panel, PanelToggle.TransformMode.Scale);
+    }
+
     public bool IsPanelActive() {
         return panel.gameObject.activeSelf;
     }

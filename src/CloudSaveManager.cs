@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using EasyMobile;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class CloudSaveManager : MonoBehaviour
 {
@@ -16,6 +18,29 @@ public class CloudSaveManager : MonoBehaviour
     private Texture2D texture;
 
     string timePlayed_key = "time_played";
+
+    public const string SavedGameName = "forgecraft_save";
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    //offer the backup on a device with no game
+    private void Start()
+    {
+        if (SaveManager.HasKey("Gold") || SaveManager.HasKey("prestige_load"))
+            return;
+
+        GameServices.SavedGames.OpenWithAutomaticConflictResolution(SavedGameName, (savedGame, error) =>
+            GameServices.SavedGames.ReadSavedGameData(savedGame, (game, data, readError) =>
+            {
+                if (data.Length == 0)
+                    return;
+                CloudSaveData = FromBytes(data);
+                FindObjectOfType<CloudSavePanel>().ShowCloudSavePanel(CloudSaveData, DateTime.Now - game.ModificationDate);
+            }));
+    }
 
     public byte[] ToBytes(SaveManager.SaveData data)
     {
@@ -42,5 +67,8 @@ public class CloudSaveManager : MonoBehaviour
     //load backup
     public void LoadBackup()
     {
+        SaveManager._saveData = CloudSaveData;
+        SaveManager.Save();
+        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
 }

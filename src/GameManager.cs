@@ -3900,6 +3900,10 @@ public class GameManager : MonoBehaviour {
 
     public void CloudSave() {
         if (FindObjectOfType<Leaderboards>() != null) {
+            SaveGame();
+            EasyMobile.GameServices.SavedGames.OpenWithAutomaticConflictResolution(CloudSaveManager.SavedGameName, (savedGame, error) =>
+                EasyMobile.GameServices.SavedGames.WriteSavedGameData(savedGame, CloudSaveManager.Instance.ToBytes(SaveManager._saveData), (written, writeError) =>
+                    Toast.Instance.ShowToast(LocalizationText.GetText("SuccessKey"), 2f)));
         }
         else {
             Debug.Log("Leaderboards object null");

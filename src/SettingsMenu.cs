@@ -52,20 +52,24 @@ public class SettingsMenu : MonoBehaviour {
         AudioManager.instance.MuteMusic(!music, false);
         AudioManager.instance.MuteSound(!sound);
 
-        StartCoroutine(RestoreFireworks());
+        StartCoroutine(RestoreFireworksAndSnow());
 
         RefreshImages();
         setupDone = true;
     }
 
     /// <summary>
-    /// Turns the saved fireworks back on once the fireworks manager has started (it starts them off).
+    /// Turns the saved fireworks and snow back on once their managers have started (they start them off).
     /// </summary>
-    private IEnumerator RestoreFireworks() {
+    private IEnumerator RestoreFireworksAndSnow() {
         yield return null;
         FireworksParticleManager fireworks = FindObjectOfType<FireworksParticleManager>();
         if (fireworks != null && SaveManager.GetString(FireworksParticleManager.FIREWORKS_ENABLED_KEY) == "true" && !FireworksParticleManager.fireworksEnabled) {
             fireworks.ToggleFireworks();
+        }
+        SnowParticlesManager snow = FindObjectOfType<SnowParticlesManager>();
+        if (snow != null && SaveManager.GetString("SnowEnabled") == "true" && !SnowParticlesManager.snowEnabled) {
+            snow.ParticleSwitch();
         }
     }
 

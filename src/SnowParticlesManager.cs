@@ -15,6 +15,8 @@ public class SnowParticlesManager : MonoBehaviour {
 
     private void Start() {
         snowEnabled = false;
+        snowParticles = GetComponent<ParticleSystem>();
+        snowParticlesMain = snowParticles.main;
     }
 
     public void ParticleSwitch() {
