@@ -1,40 +1,33 @@
-// Stand-in for DOTween (DG.Tweening): tweens move position, local position, scale, rotation, colours and
-// values over scaled time (unscaled with SetUpdate(true)) on the engine's frames, after coroutines and
-// Invokes and before LateUpdate; real ease curves; punch/shake end where they started; Sequences with
-// loops. Plain: nothing is rendered.
+// Stand-in for DOTween (DG.Tweening): tweens move position, local position, scale and rotation over
+// scaled time on the engine's frames, after coroutines and Invokes and before LateUpdate; real ease
+// curves; punch/shake end where they started; Sequences with loops. Plain: nothing is rendered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate T DOGetter<out T>();
-    public delegate void DOSetter<in T>(T pNewValue);
 
     public enum Ease
     {
         Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
         InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
         InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce, Flash, InFlash, OutFlash, InOutFlash
+        InBounce, OutBounce, InOutBounce
     }
-    public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
 
     public abstract class Tween
     {
         internal object target;
         internal float duration, delay, total;
         internal int loops = 1, curLoop;
-        internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool playing = true, killed, started, completeFired, independent, inSequence, autoKill = true;
+        internal bool playing = true, killed, started, completeFired, inSequence;
         internal int createdFrame = Time.frameCount;
-        internal TweenCallback onComplete, onUpdate, onStart, onKill;
+        internal TweenCallback onComplete;
         public object id;
 
         internal float Full => loops < 0 ? float.PositiveInfinity : delay + duration * loops;
@@ -47,7 +40,7 @@ namespace DG.Tweening
         {
             float inner = t - delay;
             if (inner < 0f) return;
-            if (!started) { started = true; Startup(); onStart?.Invoke(); }
+            if (!started) { started = true; Startup(); }
             int loop; float local;
             if (duration <= 0f) { loop = loops < 0 ? 0 : loops - 1; local = 0f; }
             else
@@ -55,11 +48,9 @@ namespace DG.Tweening
                 loop = (int)(inner / duration); local = inner - loop * duration;
                 if (loops >= 0 && loop >= loops) { loop = loops - 1; local = duration; }
             }
-            if (loop != curLoop) { if (loopType != LoopType.Yoyo && loop > curLoop) Rewound(); curLoop = loop; }
+            if (loop != curLoop) { if (loop > curLoop) Rewound(); curLoop = loop; }
             float p = duration > 0f ? local / duration : 1f;
-            if (loopType == LoopType.Yoyo && loop % 2 == 1) p = 1f - p;
             ApplyProgress(p);
-            onUpdate?.Invoke();
             if (loops >= 0 && inner >= duration * loops - 1e-6f && !completeFired) { completeFired = true; onComplete?.Invoke(); }
         }
 
@@ -75,7 +66,6 @@ namespace DG.Tweening
             if (killed) return;
             if (complete && loops >= 0) GotoTotal(Full);
             killed = true;
-            onKill?.Invoke();
         }
     }
 
@@ -99,25 +89,21 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         readonly List<(float at, Tween tw)> items = new List<(float, Tween)>();
-        float lastEnd, lastStart, pos;
+        float lastEnd, pos;
         internal Sequence() { ease = Ease.Linear; DOTween.Add(this); }
         internal override bool TargetGone => items.Any(i => i.tw.TargetGone);
 
         public Sequence Append(Tween t) => Insert(lastEnd, t);
-        public Sequence Join(Tween t) => Insert(lastStart, t);
         public Sequence Insert(float atPosition, Tween t)
         {
             if (t == null) return this;
             t.inSequence = true;
             if (t.loops < 0) t.loops = 1;
             items.Add((atPosition, t));
-            lastStart = atPosition;
             lastEnd = Math.Max(lastEnd, atPosition + t.Full);
             duration = Math.Max(duration, atPosition + t.Full);
             return this;
         }
-        public Sequence AppendInterval(float interval) { lastEnd += interval; duration = Math.Max(duration, lastEnd); return this; }
-        public Sequence AppendCallback(TweenCallback callback) => Insert(lastEnd, new CallbackItem(callback));
 
         internal override void Startup() { }
         internal override void ApplyProgress(float p)
@@ -134,13 +120,6 @@ namespace DG.Tweening
             for (int i = items.Count - 1; i >= 0; i--) items[i].tw.Rewind();
             pos = 0f;
         }
-    }
-
-    sealed class CallbackItem : Tween
-    {
-        internal CallbackItem(TweenCallback cb) { onComplete = cb; DOTween.Add(this); }
-        internal override void Startup() { }
-        internal override void ApplyProgress(float p) { }
     }
 
     static class EaseCurve
@@ -209,8 +188,6 @@ namespace DG.Tweening
         internal static void Clear() => active.Clear();
 
         public static Sequence Sequence() => new Sequence();
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            new Tweener(null, duration, () => { float s = getter(); return p => setter(s + (endValue - s) * p); });
 
         public static int Kill(object targetOrId, bool complete = false)
         {
@@ -219,15 +196,6 @@ namespace DG.Tweening
                 if (!t.killed && !t.inSequence && (ReferenceEquals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.DoKill(complete); n++; }
             return n;
         }
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in active.ToArray()) if (!t.killed && !t.inSequence) { t.DoKill(complete); n++; }
-            return n;
-        }
-        public static bool IsTweening(object targetOrId) =>
-            active.Any(t => !t.killed && !t.inSequence && t.playing && (ReferenceEquals(t.target, targetOrId) || Equals(t.id, targetOrId)));
-
         // Called by the engine once a frame, after coroutines and Invokes, before LateUpdate.
         internal static void Update()
         {
@@ -238,9 +206,9 @@ namespace DG.Tweening
                 if (t.createdFrame >= Time.frameCount) continue;
                 try
                 {
-                    t.total += t.independent ? Time.unscaledDeltaTime : Time.deltaTime;
+                    t.total += Time.deltaTime;
                     t.GotoTotal(t.total);
-                    if (t.loops >= 0 && t.total >= t.Full - 1e-6f && t.autoKill) t.DoKill(false);
+                    if (t.loops >= 0 && t.total >= t.Full - 1e-6f) t.DoKill(false);
                 }
                 catch (Exception e) { t.killed = true; Engine.Report(e); }
             }
@@ -252,38 +220,13 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops < 0 ? -1 : loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independent = isIndependentUpdate; return t; }
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween { t.independent = isIndependentUpdate; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class TweenExtensions
     {
         public static T Play<T>(this T t) where T : Tween { if (t != null) t.playing = true; return t; }
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
-        public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
-        public static void Complete(this Tween t)
-        {
-            if (t == null || t.killed || t.loops < 0) return;
-            t.total = t.Full; t.GotoTotal(t.Full);
-            if (t.autoKill) t.DoKill(false);
-        }
-        public static void Restart(this Tween t)
-        {
-            if (t == null || t.killed) return;
-            t.Rewind(); t.playing = true;
-        }
-        public static bool IsActive(this Tween t) => t != null && !t.killed;
-        public static bool IsPlaying(this Tween t) => t != null && !t.killed && t.playing;
-        public static bool IsComplete(this Tween t) => t != null && t.completeFired;
     }
 
     public static class ShortcutExtensions
@@ -294,12 +237,8 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
             new Tweener(t, duration, () => { var s = t.position; return p => t.position = Snap(Vector3.LerpUnclamped(s, endValue, p), snapping); });
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
-            new Tweener(t, duration, () => { float s = t.position.x; return p => { var v = t.position; v.x = Snap(L(s, endValue, p), snapping); t.position = v; }; });
         public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
             new Tweener(t, duration, () => { float s = t.position.y; return p => { var v = t.position; v.y = Snap(L(s, endValue, p), snapping); t.position = v; }; });
-        public static Tweener DOMoveZ(this Transform t, float endValue, float duration, bool snapping = false) =>
-            new Tweener(t, duration, () => { float s = t.position.z; return p => { var v = t.position; v.z = Snap(L(s, endValue, p), snapping); t.position = v; }; });
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
             new Tweener(t, duration, () => { var s = t.localPosition; return p => t.localPosition = Snap(Vector3.LerpUnclamped(s, endValue, p), snapping); });
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
@@ -310,7 +249,6 @@ namespace DG.Tweening
             new Tweener(t, duration, () => { var s = t.localScale; return p => t.localScale = Vector3.LerpUnclamped(s, endValue, p); });
         public static Tweener DOScale(this Transform t, float endValue, float duration) => t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) => Rot(t, endValue, duration, mode, false);
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) => Rot(t, endValue, duration, mode, true);
         static Tweener Rot(Transform t, Vector3 end, float duration, RotateMode mode, bool local) =>
             new Tweener(t, duration, () =>
@@ -338,8 +276,6 @@ namespace DG.Tweening
             new Tweener(t, duration, () => { var s = t.localPosition; return p => t.localPosition = Snap(s + punch * Punch(p, vibrato, elasticity), snapping); }).SetEase(Ease.Linear);
         public static Tweener DOPunchRotation(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f) =>
             new Tweener(t, duration, () => { var s = t.localRotation; return p => t.localRotation = s * Quaternion.Euler(punch * Punch(p, vibrato, elasticity)); }).SetEase(Ease.Linear);
-        public static Tweener DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f) =>
-            new Tweener(t, duration, () => { var s = t.localScale; return p => t.localScale = s + punch * Punch(p, vibrato, elasticity); }).SetEase(Ease.Linear);
 
         // Shake: random offsets around the start, ends where it started.
         static readonly System.Random shakeRng = new System.Random(7);
@@ -371,33 +307,16 @@ namespace DG.Tweening
         }
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
-
-        // UI
-        public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false) =>
-            new Tweener(t, duration, () => { var s = t.anchoredPosition; return p => t.anchoredPosition = Snap(s + (endValue - s) * p, snapping); });
-        public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false) =>
-            new Tweener(t, duration, () => { float s = t.anchoredPosition.x; return p => t.anchoredPosition = new Vector2(Snap(L(s, endValue, p), snapping), t.anchoredPosition.y); });
-        public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false) =>
-            new Tweener(t, duration, () => { float s = t.anchoredPosition.y; return p => t.anchoredPosition = new Vector2(t.anchoredPosition.x, Snap(L(s, endValue, p), snapping)); });
-        public static Tweener DOColor(this Graphic g, Color endValue, float duration) =>
-            new Tweener(g, duration, () => { var s = g.color; return p => g.color = new Color(L(s.r, endValue.r, p), L(s.g, endValue.g, p), L(s.b, endValue.b, p), L(s.a, endValue.a, p)); });
-        public static Tweener DOFade(this Graphic g, float endValue, float duration) =>
-            new Tweener(g, duration, () => { float s = g.color.a; return p => { var c = g.color; c.a = L(s, endValue, p); g.color = c; }; });
-        public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) =>
-            new Tweener(g, duration, () => { float s = g.alpha; return p => g.alpha = L(s, endValue, p); });
-        public static Tweener DOFillAmount(this Image i, float endValue, float duration) =>
-            new Tweener(i, duration, () => { float s = i.fillAmount; return p => i.fillAmount = L(s, endValue, p); });
     }
 }
 
+// Only so that the scripts' using directives of these namespaces resolve.
 namespace DG.Tweening.Plugins.Options
 {
-    public struct VectorOptions { public bool snapping; }
-    public struct FloatOptions { public bool snapping; }
+    public struct FloatOptions { }
 }
 
 namespace DG.Tweening.Plugins
 {
-    public class Vector3Plugin { }
     public class FloatPlugin { }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine
             for (int i = 0; i < n && !Paused; i++) Engine.Frame(seconds / n);
         }
 
-        public static void Wait(float seconds, float frame = DefaultFrame) => Run(seconds, frame);
 
         // ---- the app in the background ----
         public static bool Paused { get; private set; }
@@ -114,7 +113,6 @@ namespace UnityEngine
         public static void Key(KeyCode key) => Input.keyQueue.Enqueue(new[] { key });
 
         // ---- finding and reading ----
-        public static IReadOnlyList<GameObject> AllObjects => Engine.LiveObjects().ToList();
         public static IEnumerable<Component> AllComponents => Engine.LiveObjects().SelectMany(g => g.comps).Where(c => !c.destroyed).ToList();
         // First live component whose type has that name (active or not), e.g. "GameManager".
         public static Component FindComponent(string typeName) => AllComponents.FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal bool pendingDestroy;  // Destroy() was called; it takes effect at the end of the frame
         string objName = "";
         public virtual string name { get => objName; set => objName = value ?? ""; }
-        public int GetInstanceID() => RuntimeHelpers.GetHashCode(this);
 
         internal static bool IsNull(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b)
@@ -24,7 +23,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object ob ? this == ob : (o is null && destroyed);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -32,18 +30,12 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroy(target);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, null, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, null, null, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Instantiate(original, null, null, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Instantiate(original, position, rotation, null, true);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Instantiate(original, position, rotation, parent, true);
 
         public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type) => Engine.FindObjectOfType(type);
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])Engine.FindObjectsOfType(typeof(T), false);
     }
 
     public sealed class GameObject : Object
@@ -62,10 +54,6 @@ namespace UnityEngine
             comps.Add(transform);
             serial = Engine.Register(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-        }
 
         public Transform transform { get; }
         public GameObject gameObject => this;
@@ -74,7 +62,6 @@ namespace UnityEngine
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => !destroyed && selfActive && (transform.parentT is null || transform.parentT.go.activeInHierarchy);
         internal bool IsPrefab { get { var t = transform; while (t.parentT is not null) t = t.parentT; return t.go.prefabRoot; } }
-        public bool CompareTag(string t) => tagValue == t;
         public void SetActive(bool value) => Engine.SetActive(this, value);
 
         public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
@@ -82,16 +69,9 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)Engine.GetComponent(this, typeof(T), true);
         public Component GetComponent(Type type) => Engine.GetComponent(this, type, true) as Component;
         public T GetComponentInChildren<T>() => (T)(object)Engine.GetComponentInChildren(this, typeof(T), false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)Engine.GetComponentInChildren(this, typeof(T), includeInactive);
-        public T GetComponentInParent<T>() => (T)(object)Engine.GetComponentInParent(this, typeof(T));
-        public T[] GetComponents<T>() => Engine.ToArray<T>(Engine.Components(this, typeof(T)));
         public T[] GetComponentsInChildren<T>() => Engine.ToArray<T>(Engine.ComponentsInChildren(this, typeof(T), false));
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => Engine.ToArray<T>(Engine.ComponentsInChildren(this, typeof(T), includeInactive));
 
         public static GameObject Find(string name) => Engine.FindGameObject(name);
-        public static GameObject FindWithTag(string tag) => Engine.FindWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.FindAllWithTag(tag);
     }
 
     public class Component : Object
@@ -101,15 +81,9 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go?.name ?? ""; set { if (go is not null) go.name = value; } }
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         internal virtual void OnAdded() { }
     }
 
@@ -139,8 +113,6 @@ namespace UnityEngine
         public Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 lossyScale => parentT is null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public void SetParent(Transform p) => SetParent(p, true);
@@ -154,16 +126,12 @@ namespace UnityEngine
             if (worldPositionStays) { position = wp; rotation = wr; }
         }
         public Transform root { get { var t = this; while (t.parentT is not null) t = t.parentT; return t; } }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentT is null ? 0 : parentT.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parentT is null) return;
             var l = parentT.children; l.Remove(this); l.Insert(Math.Clamp(index, 0, l.Count), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (var t = this; t is not null; t = t.parentT) if (ReferenceEquals(t, p)) return true; return false; }
 
         // A child the scene lacks is made: a blank child of that name (also for each part of a path "a/b").
@@ -184,10 +152,6 @@ namespace UnityEngine
             foreach (var c in children) if (!c.go.destroyed && c.go.name == n) return c;
             return null;
         }
-        public void Translate(Vector3 v) => position += rotation * v;
-        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-        public void LookAt(Transform target) => LookAt(target.position);
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
 
@@ -199,14 +163,12 @@ namespace UnityEngine
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 
     public class Behaviour : Component
     {
         internal bool en = true;
         public bool enabled { get => en; set => Engine.SetEnabled(this, value); }
-        public bool isActiveAndEnabled => en && go is not null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -218,10 +180,7 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -233,7 +192,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -265,12 +223,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { pred = predicate; }
         public override bool keepWaiting => !pred();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> pred;
-        public WaitWhile(Func<bool> predicate) { pred = predicate; }
-        public override bool keepWaiting => pred();
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -287,16 +239,5 @@ namespace UnityEngine
     // ---- attributes ----
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        internal readonly Type[] types;
-        public RequireComponent(Type t) { types = new[] { t }; }
-        public RequireComponent(Type t, Type t2) { types = new[] { t, t2 }; }
-    }
 }

@@ -15,42 +15,29 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double t, ut, rt, tsl;
+        internal static double t, rt, tsl;
         static float scale = 1f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float time => (float)t;
-        public static double timeAsDouble => t;
-        public static float unscaledTime => (float)ut;
-        public static float realtimeSinceStartup => (float)rt;
         public static float timeSinceLevelLoad => (float)tsl;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
         public static int frameCount { get; internal set; }
-        internal static void Reset() { t = ut = rt = tsl = 0; scale = 1f; deltaTime = unscaledDeltaTime = 0; frameCount = 0; }
+        internal static void Reset() { t = rt = tsl = 0; scale = 1f; deltaTime = 0; frameCount = 0; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get => position; set => position = value; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { Escape = 27 }
 
     // Touches and keys are the ones the host queued (Host.Touch / Swipe / Key), one entry per frame.
     public static class Input
@@ -59,19 +46,10 @@ namespace UnityEngine
         internal static readonly Queue<KeyCode[]> keyQueue = new Queue<KeyCode[]>();
         static Touch[] current = new Touch[0];
         static KeyCode[] keys = new KeyCode[0];
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => current.Length;
         public static Touch GetTouch(int index) => current[index];
-        public static Touch[] touches => (Touch[])current.Clone();
         public static Vector3 mousePosition { get; private set; }
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool anyKeyDown => keys.Length > 0 || GetMouseButtonDown(0);
-        public static bool GetMouseButtonDown(int button) => button == 0 && current.Any(t => t.phase == TouchPhase.Began);
-        public static bool GetMouseButton(int button) => button == 0 && current.Length > 0;
-        public static bool GetMouseButtonUp(int button) => button == 0 && current.Any(t => t.phase == TouchPhase.Ended);
 
         internal static void BeginFrame(float dt)
         {
@@ -88,24 +66,13 @@ namespace UnityEngine
     {
         public static int width => 480;
         public static int height => 800;
-        public static Rect safeArea => new Rect(0, 0, width, height);
     }
-
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
         public static void Quit() => Host.RequestQuit();
         public static string persistentDataPath => Host.PersistentDataPath;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool isPlaying => true;
-        public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
     }
 
     // Kept in the host's prefs file (Host.PrefsFile), read at first use, written on Save().
@@ -152,15 +119,7 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
-        public static void DeleteAll() => Data.Clear();
-        public static void SetInt(string key, int value) => Data[key] = ('i', value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Data[key] = ('f', value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Data[key] = ('s', value ?? "");
-        public static int GetInt(string key, int defaultValue = 0) =>
-            Data.TryGetValue(key, out var v) && v.type == 'i' && int.TryParse(v.value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Data.TryGetValue(key, out var v) && v.type == 'f' && float.TryParse(v.value, NumberStyles.Float, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Data.TryGetValue(key, out var v) && v.type == 's' ? v.value : defaultValue;
     }
@@ -169,22 +128,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
     }
 
     public static class Resources
     {
         // A real T[] (typed as Object[]), inactive objects included.
         public static Object[] FindObjectsOfTypeAll(Type type) => (Object[])Engine.FindObjectsOfType(type, true);
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => (T[])Engine.FindObjectsOfType(typeof(T), true);
     }
 
     // Only android.os.SystemClock.elapsedRealtime answers: the host's uptime clock in ms.
@@ -198,15 +150,7 @@ namespace UnityEngine
                 return (T)Convert.ChangeType(Host.UptimeMs, typeof(T), CultureInfo.InvariantCulture);
             return default;
         }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default;
-        public void Call(string methodName, params object[] args) { }
-        public T GetStatic<T>(string fieldName) => default;
         public void Dispose() { }
-    }
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className) { }
     }
 
     // A real HTTP GET; without network it ends with an error string.
@@ -227,9 +171,7 @@ namespace UnityEngine
             }
             catch (Exception e) { err = e.GetBaseException().Message; if (string.IsNullOrEmpty(err)) err = "error"; return ""; }
         }
-        public bool isDone => task.IsCompleted;
         public string error => task.IsCompleted ? err : null;
-        public string text => task.IsCompleted ? task.Result : "";
         public override bool keepWaiting => !task.IsCompleted;
         public void Dispose() { }
     }
@@ -237,15 +179,13 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         internal int index;
         public int buildIndex => index;
         public string name => index >= 0 && index < Engine.scenes.Count ? Engine.scenes[index].name : null;
-        public bool isLoaded => index >= 0 && index == Engine.activeScene;
-        public bool IsValid() => index >= 0;
     }
 
     // LoadScene takes effect at the end of the frame: objects not kept by DontDestroyOnLoad are destroyed,
@@ -253,7 +193,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => Engine.scenes.Count;
         public static Scene GetActiveScene() => new Scene { index = Engine.activeScene };
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex);
         public static void LoadScene(string sceneName)

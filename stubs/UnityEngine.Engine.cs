@@ -101,9 +101,6 @@ namespace UnityEngine
                 Debug.LogError("AddComponent: cannot add " + type); return null;
             }
             if (typeof(Transform).IsAssignableFrom(type)) return g.transform;
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in rc.types)
-                    if (FirstComponent(g, rt) == null && !rt.IsAbstract) AddComponent(g, rt);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = g;
             g.comps.Add(c);
@@ -136,7 +133,6 @@ namespace UnityEngine
             return Blank(g, t);
         }
 
-        internal static IEnumerable<Component> Components(GameObject g, Type t) => g.comps.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToList();
 
         internal static List<Component> ComponentsInChildren(GameObject g, Type t, bool includeInactive)
         {
@@ -211,14 +207,6 @@ namespace UnityEngine
             foreach (var g in objects) if (Live(g) && g.name == name && g.activeInHierarchy) return g;
             return null;
         }
-
-        internal static GameObject FindWithTag(string tag)
-        {
-            foreach (var g in objects) if (Live(g) && g.tag == tag && g.activeInHierarchy) return g;
-            return null;
-        }
-
-        internal static GameObject[] FindAllWithTag(string tag) => objects.Where(g => Live(g) && g.tag == tag && g.activeInHierarchy).ToArray();
 
         // ---------------- activation ----------------
         internal static void SetActive(GameObject g, bool v)
@@ -539,8 +527,6 @@ namespace UnityEngine
             foreach (var e in invokes) if (ReferenceEquals(e.owner, b) && (method == null || e.method == method)) e.cancelled = true;
             invokes.RemoveAll(e => e.cancelled);
         }
-        internal static bool IsInvoking(MonoBehaviour b, string method) =>
-            invokes.Any(e => !e.cancelled && ReferenceEquals(e.owner, b) && (method == null || e.method == method));
 
         static void RunInvokes()
         {
@@ -604,9 +590,8 @@ namespace UnityEngine
             ProcessPendingLoads();
             inFrame = true;
             Time.frameCount++;
-            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
-            Time.t += Time.deltaTime; Time.ut += seconds; Time.rt += seconds; Time.tsl += Time.deltaTime;
+            Time.t += Time.deltaTime; Time.rt += seconds; Time.tsl += Time.deltaTime;
             Host.uptimeMs += (long)Math.Round(seconds * 1000.0);
             Input.BeginFrame(seconds);
 

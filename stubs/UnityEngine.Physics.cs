@@ -9,14 +9,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => (Rigidbody)Engine.GetComponentInParent(go, typeof(Rigidbody));
-        public Bounds bounds => Box();
         internal virtual Bounds Box()
         {
             var s = transform.lossyScale;
@@ -52,15 +51,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             float m = mass > 0 ? mass : 1f;
@@ -90,22 +85,18 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider?.gameObject;
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
     }
 
     public static class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public const int DefaultRaycastLayers = ~4;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static List<Collider> Colliders() =>
@@ -215,13 +206,7 @@ namespace UnityEngine
             if (rb != null && !ReferenceEquals(rb.go, self.go)) Engine.SendMessage(rb.go, msg, arg);
         }
 
-        public static bool Raycast(Ray ray) => Raycast(ray, out _, float.PositiveInfinity);
-        public static bool Raycast(Ray ray, float maxDistance) => Raycast(ray, out _, maxDistance);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5)
-            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
-            => Raycast(new Ray(origin, direction), out _, maxDistance);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = -5)
         {
             hitInfo = default;
@@ -265,15 +250,9 @@ namespace UnityEngine
         public static Camera main => Engine.objects
             .Where(g => !g.destroyed && !g.IsPrefab && g.tag == "MainCamera" && g.activeInHierarchy)
             .SelectMany(g => g.comps.OfType<Camera>()).FirstOrDefault(c => !c.destroyed && c.en);
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Color backgroundColor { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public Vector3 WorldToViewportPoint(Vector3 p)
         {

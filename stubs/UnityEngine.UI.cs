@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events):
-// Text, Image, Button, Slider, Toggle keep their values and call their listeners; renders nothing.
+// Text, Image, Button, Slider keep their values and call their listeners; renders nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,9 +19,7 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void RemoveAllListeners() => calls.Clear();
-        public int listenerCount => calls.Count;
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
         internal override UnityEventBase Clone() { var e = (UnityEvent)MemberwiseClone(); e.calls = new List<UnityAction>(calls); return e; }
     }
@@ -29,9 +27,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
         internal override UnityEventBase Clone() { var e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
     }
@@ -49,33 +44,13 @@ namespace UnityEngine.EventSystems
             get => (EventSystem)Engine.FindObjectOfType(typeof(EventSystem)) ?? fallback;
             set { }
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         // Whether the touch is over UI is the host's say (Host.PointerOverUI, false by default).
-        public bool IsPointerOverGameObject() => Host.PointerOverUI;
         public bool IsPointerOverGameObject(int pointerId) => Host.PointerOverUI;
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int pointerId { get; set; }
-        public int clickCount { get; set; } = 1;
-        public GameObject pointerPress { get; set; }
-    }
+    public class PointerEventData { }
 
     public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -89,7 +64,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => (RectTransform)transform;
     }
     public class MaskableGraphic : Graphic { }
@@ -100,28 +74,22 @@ namespace UnityEngine.UI
         public virtual string text { get => value; set => this.value = value ?? ""; }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum Type { Filled = 3 }
+        public enum FillMethod { Vertical = 1 }
         float fill = 1f;
         public Sprite sprite { get; set; }
         public Type type { get; set; }
         public FillMethod fillMethod { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        public bool preserveAspect { get; set; }
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
-        public bool IsInteractable() => interactable && enabled;
     }
 
     public class Button : Selectable
@@ -130,24 +98,13 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool> { }
-        bool on = true;
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) => on = value;
-    }
-
-    // value stays within minValue..maxValue (0..1 unless set), as Unity's does.
+    // value stays within 0..1 (Unity's default minValue..maxValue).
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
         float v, min, max = 1f;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public bool wholeNumbers { get; set; }
-        public float minValue { get => min; set { min = value; this.value = v; } }
-        public float maxValue { get => max; set { max = value; this.value = v; } }
         public float value
         {
             get => v;
@@ -160,7 +117,5 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(n);
             }
         }
-        public float normalizedValue { get => max > min ? (v - min) / (max - min) : 0f; set => this.value = min + (max - min) * value; }
-        public void SetValueWithoutNotify(float value) => v = Mathf.Clamp(value, min, max);
     }
 }
