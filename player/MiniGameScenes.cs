@@ -47,7 +47,7 @@ static partial class Scenes
     static void MgSounds()
     {
         MgObj("AudioSourcePoolManager").AddComponent<AudioSourcePoolManager>();
-        MgObj("SfxManager").AddComponent<SfxManager>();
+        Sounds(null);
     }
 
     // The game over panel the managers fill and scale in: Outcome, Gold/Text, and the take-gold button.

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 static partial class Scenes
@@ -59,11 +60,26 @@ static partial class Scenes
         return all;
     }
 
-    static Sprite[] Blanks(int n)
+    static T[] Blanks<T>(int n) where T : UnityEngine.Object, new()
     {
-        var all = new Sprite[n];
-        for (int i = 0; i < n; i++) all[i] = new Sprite();
+        var all = new T[n];
+        for (int i = 0; i < n; i++) all[i] = new T();
         return all;
+    }
+
+    // The onClick the scene file gives the object's Button.
+    static GameObject OnClick(GameObject go, UnityAction action)
+    {
+        go.GetComponent<Button>().onClick.AddListener(action);
+        return go;
+    }
+
+    // The sound effects, with clips in the arrays that it plays one of at random.
+    static void Sounds(Transform parent)
+    {
+        var sfx = Add<SfxManager>("SfxManager", parent);
+        sfx.magicItemClips = Blanks<AudioClip>(3);
+        sfx.stepClips = Blanks<AudioClip>(4);
     }
 
     public static void Boot()
@@ -145,7 +161,7 @@ static partial class Scenes
         Add<CloudSaveManager>("CloudSaveManager", m);
         var cloud = Add<CloudSavePanel>("CloudSavePanel", m);
         Add<AudioSourcePoolManager>("AudioSourcePoolManager", m);
-        Add<SfxManager>("SfxManager", m);
+        Sounds(m);
         Add<NetworkHandler>("NetworkHandler", m);
         var labels = Add<LocalizationUpdateComponentText>("Labels", m);
         Add<TouchManager>("TouchManager", m);
@@ -168,32 +184,38 @@ static partial class Scenes
         Set(netWorth, "panel", Obj("Panel", netWorth.transform));
         netWorth.transform.localPosition = new Vector3(0, -60, 0);
         Set(gm, "statsQuickInfo", Obj("StatsQuickInfo", hud));
-        Set(gm, "speedUpSkillButton", Obj("SpeedUpSkill", hud));
+        Set(gm, "speedUpSkillButton", OnClick(Obj("SpeedUpSkill", hud), gm.SpeedUpSkill));
         var forgeSlider = Add<Slider>("ForgeSlider", c);
         Add<Image>("Fill", forgeSlider.transform);
         Set(gm, "forgeSlider", forgeSlider);
 
         // The ten items on the anvil's list, each with its own slider.
         var items = Many("Item", 10, Obj("Items", c).transform);
-        foreach (var item in items)
+        for (int i = 0; i < items.Length; i++)
         {
+            var item = items[i];
+            int level = i + 1;
             item.AddComponent<Image>();
-            item.AddComponent<Button>();
+            OnClick(item, () => gm.ChooseForgingLevel(level));
             Add<Slider>("Slider", item.transform);
             Obj("ForgeThis", item.transform, false);
             Obj("Auto", item.transform, false);
             Obj("Notif", item.transform, false).transform.localScale = Vector3.zero;
-            Obj("ReadyToSell", item.transform, false);
+            OnClick(Obj("ReadyToSell", item.transform, false), () => gm.SellForgeItem(level - 1));
         }
         Set(gm, "itemsToForgePanels", items);
-        Set(gm, "itemsToForgeSprites", Blanks(22));
+        Set(gm, "itemsToForgeSprites", Blanks<Sprite>(22));
 
         // The menus that slide up: upgrades (skill and assistants), recipes, improvements, shop, menu.
         var actions = Obj("Actions", c).transform;
         Set(menu, "actionsPanel", actions);
-        Set(menu, "slideMenuBtn", Obj("SlideMenu", actions));
+        Set(menu, "slideMenuBtn", OnClick(Obj("SlideMenu", actions), menu.Slide));
         var buttons = Many("MenuButton", 4, actions);
-        for (int i = 0; i < 4; i++) Set(menu, "btn" + (i + 1), buttons[i]);
+        for (int i = 0; i < 4; i++)
+        {
+            int panel = i + 1;
+            Set(menu, "btn" + panel, OnClick(buttons[i], () => menu.ChoosePanel(panel)));
+        }
         string[] multipliers = { "x1", "x10", "x100", "MAX" };
         GameObject MenuPanel(string name, string field)
         {
@@ -214,8 +236,16 @@ static partial class Scenes
         }
         var upgradeList = Many("Upgrade", 11, upgrades.transform);
         upgradeList[0].name = "ForgeSkill";
+        OnClick(Obj("Upgrade", upgradeList[0].transform), gm.UpgradeForgeSkill);
+        var recipeList = Many("Recipe", 10, recipes.transform);
+        for (int i = 0; i < 10; i++)
+        {
+            int level = i + 1;
+            OnClick(Obj("Upgrade", upgradeList[level].transform), () => gm.UpgradeAssistant(level));
+            OnClick(Obj("Upgrade", recipeList[i].transform), () => gm.UpgradeForgeItem(level));
+        }
         Set(gm, "constantUpgradesPanels", upgradeList);
-        Set(gm, "recipesPanels", Many("Recipe", 10, recipes.transform));
+        Set(gm, "recipesPanels", recipeList);
         Set(gm, "oneTimePowerUpsPanels", Many("Improvement", 10, powerUps.transform));
         Set(gm, "perksPanels", Many("Perk", 11, shop.transform));
         var packs = Obj("ScrollView", Obj("ScrollPanel", shop.transform).transform).transform;
@@ -246,7 +276,11 @@ static partial class Scenes
 
         // The panels the scripts open and close: hidden at start.
         Set(gm, "prestigePanel", Panel("PrestigePanel"));
-        Set(gm, "idleIncomePanel", Panel("IdleIncomePanel"));
+        var idlePanel = Panel("IdleIncomePanel");
+        Set(gm, "idleIncomePanel", idlePanel);
+        OnClick(Obj("Y", idlePanel), gm.WatchAdAndDoubleIdleIncome);
+        OnClick(Obj("Ticket", idlePanel), gm.GrantDoubleIdleBySkipButton);
+        OnClick(Obj("N", idlePanel), gm.CloseIdleIncomePanel);
         var ticketsPanel = Panel("TicketsPanel");
         Set(tickets, "ticketsPanel", ticketsPanel);
         for (int i = 1; i <= 3; i++) Set(purchaser, $"ticketPack{i}Price", Obj($"Pack{i}Price", ticketsPanel));
@@ -261,8 +295,9 @@ static partial class Scenes
         Set(gift, "panel", giftPanel);
         for (int i = 1; i <= 10; i++)
         {
-            var day = Obj(i.ToString(), giftPanel);
-            day.AddComponent<Button>().interactable = false;
+            int level = i - 1;
+            var day = OnClick(Obj(i.ToString(), giftPanel), () => gift.Claim(level));
+            day.GetComponent<Button>().interactable = false;
             Add<Text>("Text", day.transform);
             Obj("Tick", day.transform, false);
         }
@@ -278,7 +313,13 @@ static partial class Scenes
         Set(missions, "panel", missionsPanel);
         var missionList = Many("Mission", 3, missionsPanel);
         Set(missions, "mPanel", missionList);
-        Set(labels, "missionBtns", Array.ConvertAll(missionList, mission => Obj("Finish", mission.transform, false)));
+        var finishes = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            int index = i;
+            finishes[i] = OnClick(Obj("Finish", missionList[i].transform, false), () => missions.Complete(index));
+        }
+        Set(labels, "missionBtns", finishes);
         var missionsIcon = Obj("MissionsIcon", hud);
         Set(missions, "icon", missionsIcon);
         Add<Text>("Text", Obj("Image", missionsIcon.transform, false).transform);
@@ -312,7 +353,11 @@ static partial class Scenes
 
         // The forge's nine structures, each with its particles.
         var structures = Many("Structure", 9, Obj("Structures").transform);
-        foreach (var s in structures) Add<ParticleSystem>("Particles", s.transform);
+        foreach (var s in structures)
+        {
+            s.SetActive(false);
+            Add<ParticleSystem>("Particles", s.transform);
+        }
         Set(forge, "structures", structures);
     }
 }

@@ -1037,6 +1037,7 @@ public class GameManager : MonoBehaviour {
 
         SaveManager.SetInt("FreeJumper", MiniGames.freeJumperPlays);
         SaveManager.SetInt("FreeRunner", MiniGames.freeRunnerPlays);
+        SaveManager.SetInt("FreeSmither", MiniGames.freeSmitherPlays);
 
         if (AdEvent.adAvailable) {
             SaveManager.SetString("AdEventAdAvailable", "true");

@@ -27,27 +27,44 @@ public class MainJobsTests : PlayerRun
         Assert.Equal("0", Text(Gold));
         Do(Forge(1));
         Do("wait 1");
-        Assert.Equal("10", Text(Gold));
+        Assert.Equal(StatsManager.totalMagicItemsForged > 0 ? "100" : "10", Text(Gold));
         Assert.Equal(30, StatsManager.taps);
+    }
+
+    [Fact]
+    public void MagicItemPaysTenfoldAndIsCounted()
+    {
+        Do("click GameManager.TMP_ADDGOLD 100000", "click GameManager.SetUpgradeMultiplier 3", "click MenuButtons.ChoosePanel 1", "wait 1",
+            "press Canvas/Actions/Upgrades/ForgeSkill/Upgrade");
+        double gold = GameManager.Instance.gold;
+        Random.InitState(7);
+        string shown = string.Concat(Enumerable.Range(0, 1000).Select(i => Do("click GameManager.ForgeClick", "show Canvas/Toast")));
+        int magic = StatsManager.totalMagicItemsForged;
+        Assert.InRange(magic, 1, 999);
+        Assert.Contains("Magic item!", shown);
+        Assert.Equal(gold + 10 * (1000 - magic) + 100 * magic, GameManager.Instance.gold);
     }
 
     [Fact]
     public void ChosenRecipeIsTheOneForged()
     {
-        Do("click GameManager.TMP_ADDGOLD 240", "click GameManager.UpgradeForgeItem 2", "click GameManager.ChooseForgingLevel 2");
+        Assert.Contains("no active, interactable button", Do("press Canvas/Items/Item2"));
+        Do("click GameManager.TMP_ADDGOLD 240", "click GameManager.UpgradeForgeItem 2", "press Canvas/Items/Item2");
         Assert.True(Active("Canvas/Items/Item2/ForgeThis"));
         Assert.False(Active("Canvas/Items/Item1/ForgeThis"));
         Do(Forge(540));
         Do("wait 1");
-        Assert.Equal("216", Text(Gold));
+        Assert.Equal(StatsManager.totalMagicItemsForged > 0 ? "2.16K" : "216", Text(Gold));
     }
 
     [Fact]
     public void ReadyItemsOfAssistantsAreSold()
     {
-        Do("click GameManager.UpgradeAssistant 1", "wait 31");
+        Do("click GameManager.UpgradeAssistant 1", "wait 1");
+        Assert.Contains("no active, interactable button", Do("press Canvas/Items/Item1/ReadyToSell"));
+        Do("wait 30");
         Assert.True(Active("Canvas/Items/Item1/ReadyToSell"));
-        Do("click GameManager.SellForgeItem 0", "wait 1");
+        Do("press Canvas/Items/Item1/ReadyToSell", "wait 1");
         Assert.Equal("10", Text(Gold));
         Assert.False(Active("Canvas/Items/Item1/ReadyToSell"));
         Do("wait 30", "click GameManager.SellForgeItems", "wait 1");
@@ -124,10 +141,9 @@ public class MainJobsTests : PlayerRun
     [Fact]
     public void SpeedUpSkillSpeedsTimeThenCoolsDown()
     {
-        Assert.False(Host.Find("Canvas/HUD/SpeedUpSkill").GetComponent<UnityEngine.UI.Button>().interactable);
-        SpeedUpSkillData.Available = true;
-        Do("click GameManager.SpeedUpSkill", "wait 1");
-        Assert.Equal(10f, Time.timeScale);
+        Assert.Contains("no active, interactable button", Do("press Canvas/HUD/SpeedUpSkill"));
+        Do("click GameManager.TMP_ADDGOLD 1000000", "click GameManager.BuyAllAvailablePowerUps", "press Canvas/HUD/SpeedUpSkill", "wait 1");
+        Assert.Equal(SpeedUpSkillData.Multiplier, Time.timeScale);
         Do("wait 30");
         Assert.Equal(1f, Time.timeScale);
         Assert.Matches(@"^\d\d:\d\d$", Text("Canvas/HUD/SpeedUpSkill"));
@@ -167,9 +183,9 @@ public class MainJobsTests : PlayerRun
         Do("pause", "wait 1000", "resume", "wait 4");
         Assert.True(Active("Canvas/IdleIncomePanel"));
         Assert.Equal("810", Text(Gold));
-        Do("click GameManager.GrantDoubleIdleBySkipButton");
+        Do("press Canvas/IdleIncomePanel/Ticket");
         Assert.True(Active("Canvas/TicketsPanel"));
-        Do("click GameManager.WatchAdAndDoubleIdleIncome", "wait 2");
+        Do("press Canvas/IdleIncomePanel/Y", "wait 2");
         Assert.Equal("1.31K", Text(Gold));
         Assert.False(Active("Canvas/IdleIncomePanel"));
     }

@@ -26,4 +26,14 @@ public class MiniGamesTests : PlayerRun
         Assert.Equal(System.Math.Floor(JumperLinker.wonGold + RunnerLinker.wonGold + SmithingLinker.wonGold),
             System.Math.Floor(GameManager.Instance.gold));
     }
+
+    [Fact]
+    public void FreePlayIsKeptOverAReload()
+    {
+        MiniGames.freeSmitherPlays = 1;
+        Do("pause");
+        Player.Boot(prefs);
+        Do("click MiniGames.StartSmither", "wait 1");
+        Assert.Equal("smith", UnityEngine.Host.SceneName);
+    }
 }

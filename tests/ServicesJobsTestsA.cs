@@ -17,7 +17,8 @@ public class ServicesJobsTestsA : PlayerRun
         Do("click GameManager.TMP_ADDGOLD 30000", "click MissionManager.Open", "wait 1");
         Assert.True(Active("Canvas/MissionsPanel/Mission1/Finish"));
         Assert.Equal("1", Text("Canvas/HUD/MissionsIcon/Image/Text"));
-        Do("click MissionManager.Complete 0", "wait 3");
+        Assert.Contains("no active, interactable button", Do("press Canvas/MissionsPanel/Mission2/Finish"));
+        Do("press Canvas/MissionsPanel/Mission1/Finish", "wait 3");
         Assert.Equal("2", Text(Rubies));
         Assert.StartsWith("Spend", Text("Canvas/MissionsPanel/Mission1/Descr"));
         Assert.False(Active("Canvas/MissionsPanel/Mission1/Finish"));
@@ -52,8 +53,9 @@ public class ServicesJobsTestsA : PlayerRun
     {
         Do("click DailyGift.Open", "wait 1");
         Assert.Contains("no active, interactable button", Do("press Canvas/DailyGiftPanel/2"));
-        Do("click DailyGift.Claim 0", "wait 1");
+        Do("press Canvas/DailyGiftPanel/1", "wait 1");
         Assert.Equal("10", Text(Rubies));
+        Assert.Contains("no active, interactable button", Do("click DailyGift.Open", "wait 1", "press Canvas/DailyGiftPanel/1"));
         Assert.True(Host.Find("Canvas/DailyGiftPanel/1/Tick").activeSelf);
         Assert.False(Active("Canvas/HUD/DailyGiftIcon/Image"));
         Do("pause");
@@ -79,10 +81,15 @@ public class ServicesJobsTestsA : PlayerRun
     [Fact]
     public void MenuButtonsAndSwipesSlideTheChosenPanel()
     {
+        Assert.Contains("no active, interactable button", Do("press Canvas/Actions/MenuButton1"));
+        Do(Forge(30));
+        Do("press Canvas/Actions/MenuButton1", "wait 1");
+        Assert.True(Active("Canvas/Actions/Upgrades"));
+        Assert.Contains("no active, interactable button", Do("press Canvas/Actions/MenuButton2"));
         Do("click MenuButtons.ChoosePanel 2", "click MenuButtons.ChoosePanel 4", "wait 1");
         Assert.True(Active("Canvas/Actions/Shop"));
         Assert.False(Active("Canvas/Actions/Recipes"));
-        Do("click MenuButtons.Slide", "wait 1");
+        Do("press Canvas/Actions/SlideMenu", "wait 1");
         Assert.False(Active("Canvas/Actions/Shop"));
         Do("swipe 240 100 240 500", "wait 1");
         Assert.True(Active("Canvas/Actions/Shop"));

@@ -40,7 +40,7 @@ public class ServicesJobsTestsB : PlayerRun
         Do("click GameManager.TMP_ADDGOLD 60", "click GameManager.UpgradeAssistant 1", "click GameManager.BuyAllAvailablePowerUps", "wait 1");
         Do("pause", "wait 1000", "resume", "wait 4");
         Assert.Equal("510", Text("Canvas/HUD/Gold"));
-        Do("click GameManager.GrantDoubleIdleBySkipButton", "wait 1");
+        Do("press Canvas/IdleIncomePanel/Ticket", "wait 1");
         Assert.Equal("1.01K", Text("Canvas/HUD/Gold"));
         Assert.Equal("Tickets: 29", Text("Managers/AdTicketManager/countText"));
         Assert.False(Active("Canvas/IdleIncomePanel"));
@@ -136,7 +136,7 @@ public class ServicesJobsTestsB : PlayerRun
         Do("wait 1");
         Assert.Equal(rest, anvil.position);
         Do(Forge(30));
-        Assert.Equal("+10", Text("Canvas/ParentObject/InfoText"));
+        Assert.Equal(StatsManager.totalMagicItemsForged > 0 ? "+100" : "+10", Text("Canvas/ParentObject/InfoText"));
         Assert.True(Active("Canvas/ParentObject/InfoText"));
         var panel = Host.Find("Canvas/NetWorthButton/Panel").transform;
         Do("click NetWorthButton.ShowNetWorth", "wait 1");
@@ -155,6 +155,7 @@ public class ServicesJobsTestsB : PlayerRun
         Assert.True(Active("Canvas/ForgeNotify/Panel"));
         Do("click GameManager.TMP_NODOUBLETIME");
         Assert.Equal(0f, GameManager.Instance.doubleProfitTime);
+        Assert.False(Active("Structures/Structure9"));
         Do("click ForgeManager.TMP_DUMPFORGE", "wait 28");
         Assert.True(Active("Structures/Structure9"));
         Do("click GameManager.TMP_NEWGAME", "wait 1");
