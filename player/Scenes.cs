@@ -174,6 +174,8 @@ static partial class Scenes
         Add<SpeedUpSkillData>("SpeedUpSkillData", m);
         Add<ColorTransition>("ColorTransition", c);
 
+        Set(gm, "cyryllic", new Font { name = "cyryllic" });
+
         // HUD
         var hud = Obj("HUD", c).transform;
         Set(gm, "goldText", Obj("Gold", hud));

@@ -107,6 +107,9 @@ public class SettingsMenu : MonoBehaviour {
         GameManager.Instance.ChangePerksLanguage();
         GameManager.Instance.ChangePowerUpsLanguage();
         MissionManager.Instance.OnChangeLanguage();
+        for (int i = 0; i < MissionManager.MISSIONS_NUMBER; i++) {
+            MissionManager.Instance.RefreshMissionInfo(i, true);
+        }
     }
 
     private void RefreshImages() {

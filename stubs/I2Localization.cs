@@ -1,5 +1,6 @@
 // Stand-in for I2 Localization (namespace I2.Loc): the terms are read from Localization.csv beside the
-// program (header "Key,English", then one column per language). Only what the scripts call.
+// program (header "Key,English", then one column per language); the chosen language is kept in the
+// PlayerPrefs. Only what the scripts call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,20 +20,19 @@ namespace I2.Loc
     public static class LocalizationManager
     {
         private const string FileName = "Localization.csv";
+        private const string LanguageKey = "Language";
 
         private static List<string> languages;
         private static Dictionary<string, string[]> terms;
-        private static string currentLanguage = "English";
-
-        /// <summary>"English" at start; set to a language the file has a column for, anything else is ignored.</summary>
+        /// <summary>"English" until set; set to a language the file has a column for (kept in the PlayerPrefs), anything else is ignored.</summary>
         public static string CurrentLanguage
         {
-            get { return currentLanguage; }
+            get { return UnityEngine.PlayerPrefs.GetString(LanguageKey, "English"); }
             set
             {
                 Load();
                 if (value != null && languages.Contains(value))
-                    currentLanguage = value;
+                    UnityEngine.PlayerPrefs.SetString(LanguageKey, value);
             }
         }
 
@@ -44,7 +44,7 @@ namespace I2.Loc
             string[] row;
             if (!terms.TryGetValue(term, out row))
                 return term;
-            int column = languages.IndexOf(currentLanguage);
+            int column = languages.IndexOf(CurrentLanguage);
             if (column >= 0 && column < row.Length && row[column].Length > 0)
                 return row[column];
             int english = languages.IndexOf("English");

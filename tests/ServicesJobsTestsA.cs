@@ -122,6 +122,19 @@ public class ServicesJobsTestsA : PlayerRun
     }
 
     [Fact]
+    public void ChosenLanguageTranslatesLabelsPerksAndMissionsAndIsKept()
+    {
+        string[] paths = { "Canvas/Actions/Menu/Main/Settings/Music/Label", "Canvas/Actions/Shop/Perk1/Name", "Canvas/MissionsPanel/Mission1/Name" };
+        Do("click SettingsMenu.ChangeLanguage Russian", "wait 1");
+        Assert.Equal(new[] { "Музыка", "Мгновенный доход", "Золотая лихорадка" }, Array.ConvertAll(paths, Text));
+        Do("pause");
+        Player.Boot(prefs);
+        Do("wait 1");
+        Assert.Equal(new[] { "Музыка", "Мгновенный доход", "Золотая лихорадка" }, Array.ConvertAll(paths, Text));
+        Assert.Equal("cyryllic", Host.Find(paths[0]).GetComponent<Text>().font.name);
+    }
+
+    [Fact]
     public void BackKeyWarnsFirstThenSavesAndQuits()
     {
         Do("click GameManager.TMP_ADDGOLD 50");
