@@ -24,6 +24,7 @@ namespace I2.Loc
 
         private static List<string> languages;
         private static Dictionary<string, string[]> terms;
+
         /// <summary>"English" until set; set to a language the file has a column for (kept in the PlayerPrefs), anything else is ignored.</summary>
         public static string CurrentLanguage
         {
