@@ -56,12 +56,12 @@ public static class Player
     static void Click(string target, string[] args, TextWriter output)
     {
         int dot = target.LastIndexOf('.');
-        var component = Host.FindComponent(target.Substring(0, dot));
+        var component = dot < 0 ? null : Host.FindComponent(target.Substring(0, dot));
         var method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
         if (method == null) { output.WriteLine($"click {target}: no such handler in the scene"); return; }
         object[] values;
         try { values = method.GetParameters().Select((prm, i) => Convert.ChangeType(args[i], prm.ParameterType, CultureInfo.InvariantCulture)).ToArray(); }
-        catch (FormatException) { output.WriteLine($"click {target}: {string.Join(" ", args)} is not what it takes"); return; }
+        catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException) { output.WriteLine($"click {target}: {string.Join(" ", args)} is not what it takes"); return; }
         try { method.Invoke(method.IsStatic ? null : component, values); }
         catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }

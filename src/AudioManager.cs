@@ -69,6 +69,8 @@ public class AudioManager : MonoBehaviour
         {
             musicAudioSource.volume = 0f;
         }
+        else
+            musicAudioSource.Stop();
     }
 
     public void MuteSound(bool value)

@@ -73,7 +73,7 @@ public class DailyGift : MonoBehaviour
                 }
                 if (giftClaimedDay == 365 && DateTime.IsLeapYear(DateTime.Now.Year))
                 {
-                    if (giftClaimedDay + 1 != 366)
+                    if (DateTime.Now.DayOfYear != 366 && DateTime.Now.DayOfYear != 1)
                     {
                         giftLevel = 1;
                     }
@@ -260,6 +260,7 @@ public class DailyGift : MonoBehaviour
 
         panel.Find((level+1).ToString()).GetComponent<Button>().interactable = false;
         panel.Find((level+1).ToString()).Find("Tick").gameObject.SetActive(true);
+        checkAvailabilityCoroutine = StartCoroutine(CheckAvailability());
 
         StartClosing();
     }

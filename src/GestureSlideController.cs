@@ -54,8 +54,8 @@ public class GestureSlideController : MonoBehaviour {
                         slideUpTouchEndPosition = touch.position;
                         if (DetectProperSlideUp () && CheckIfNoPanelsActive ()) {
                             MenuButtons.Instance.Slide ();
-                            slideDownTouchStartPosition = upperRightCornerPosition;
-                            slideDownTouchEndPosition = Vector2.zero;
+                            slideUpTouchStartPosition = upperRightCornerPosition;
+                            slideUpTouchEndPosition = Vector2.zero;
                         }
                     }
                 }

@@ -189,6 +189,9 @@ public class LocalizationUpdateComponentText : MonoBehaviour
         if (settCredits != null)
             settCredits.text = LocalizationText.GetText("CreditsSettings");
         
+        if (settCloudSave != null)
+            settCloudSave.text = LocalizationText.GetText("CloudSaveSettings");
+        
         if (helpTitle != null)
             helpTitle.text = LocalizationText.GetText("HelpSettings");
         

@@ -60,7 +60,7 @@ public class MiniGames : MonoBehaviour
 
         DateTime timeNow = DateTime.Now;
 
-        if (exitTime.Day != timeNow.Day && !IdleTimer.IsHacked())
+        if (exitTime.Date != timeNow.Date && !IdleTimer.IsHacked())
         {
             int choice = Random.Range(0, 3);
             if (choice == 0)

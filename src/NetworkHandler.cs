@@ -28,6 +28,7 @@ public class NetworkHandler : MonoBehaviour {
             } else {
                 isConnected = false;
             }
+            www.Dispose();
             if (isConnected) {
                 yield return new WaitForSeconds(3 * 60);
             } else {

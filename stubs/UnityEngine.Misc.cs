@@ -19,6 +19,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float time { get; set; }
         public void Play() { time = 0f; }
+        public void Stop() { }
         public void Pause() { }
         public void UnPause() { }
     }
