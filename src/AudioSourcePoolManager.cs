@@ -10,7 +10,7 @@ public class AudioSourcePoolManager : MonoBehaviour
     
     private void Awake()
     {
-        if (Instance != null && Instance != this) Destroy(gameObject);
+        if (Instance != null && Instance != this) { Destroy(gameObject); return; }
         Instance = this;
         StartPool();
     }

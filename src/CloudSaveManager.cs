@@ -33,13 +33,17 @@ public class CloudSaveManager : MonoBehaviour
             return;
 
         GameServices.SavedGames.OpenWithAutomaticConflictResolution(SavedGameName, (savedGame, error) =>
+        {
+            if (error != null)
+                return;
             GameServices.SavedGames.ReadSavedGameData(savedGame, (game, data, readError) =>
             {
-                if (data.Length == 0)
+                if (readError != null || data.Length == 0)
                     return;
                 CloudSaveData = FromBytes(data);
                 FindObjectOfType<CloudSavePanel>().ShowCloudSavePanel(CloudSaveData, DateTime.Now - game.ModificationDate);
-            }));
+            });
+        });
     }
 
     public byte[] ToBytes(SaveManager.SaveData data)
@@ -57,6 +61,7 @@ public class CloudSaveManager : MonoBehaviour
         using (var stream = new MemoryStream())
         {
             BinaryFormatter binFormatter = new BinaryFormatter();
+            binFormatter.Binder = new SaveManager.SaveDataBinder();
             stream.Write(data, 0, data.Length);
             stream.Seek(0, SeekOrigin.Begin);
             SaveManager.SaveData SaveData = (SaveManager.SaveData) binFormatter.Deserialize(stream);

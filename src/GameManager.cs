@@ -1554,7 +1554,7 @@ public class GameManager : MonoBehaviour {
 
         #region PowerPerkTime
 
-        i = 0;
+        int overlap = i;
         while (i < powerPerkTime && (idleTime > 0 || doubleProfitTime > 0)) {
             if (doubleProfitTime > 0) {
                 for (int j = 0; j < ownedAssistants.Length; j++) {
@@ -1579,7 +1579,7 @@ public class GameManager : MonoBehaviour {
 
         #region PerkTime2
 
-        i = 0;
+        i = overlap;
         while (i < perkTime && (idleTime > 0 || doubleProfitTime > 0)) {
             if (doubleProfitTime > 0) {
                 for (int j = 0; j < ownedAssistants.Length; j++) {
@@ -2895,6 +2895,8 @@ public class GameManager : MonoBehaviour {
             oneTimePowerUpsPanels[displayed].Find("Description").GetComponent<Text>().text = "---";
             oneTimePowerUpsPanels[displayed].Find("BuyPrice").GetComponentInChildren<Text>().text = "---";
             oneTimePowerUpsPanels[displayed].Find("Buy").GetComponent<Button>().interactable = false;
+            oneTimePowerUpsPanels[displayed].Find("Buy").GetComponent<Button>().onClick.RemoveAllListeners();
+            currentPowerUpsAvailableIndices[displayed] = -1;
             oneTimePowerUpsPanels[displayed].Find("Image").GetComponent<Image>().sprite = itemsToForgeSprites[itemsToForgeSprites.Length - 1];
         }
     }
@@ -3304,7 +3306,7 @@ public class GameManager : MonoBehaviour {
 
         while (true) {
             for (int i = 0; i < buttons.Length; i++) {
-                buttons[i].interactable = gold >= SaveManager._saveData.PowerUps[currentPowerUpsAvailableIndices[i]].Price;
+                buttons[i].interactable = currentPowerUpsAvailableIndices[i] >= 0 && gold >= SaveManager._saveData.PowerUps[currentPowerUpsAvailableIndices[i]].Price;
             }
             yield return new WaitForSecondsRealtime(1f);
         }
@@ -3411,6 +3413,9 @@ public class GameManager : MonoBehaviour {
         for (int i = 0; i < itemsToForgePanels.Length; i++) {
             if (itemsToForgePanels[i].transform.Find("Slider").GetComponent<Slider>().value >= 1) {
                 itemsToForgePanels[i].transform.Find("Slider").GetComponent<Slider>().value = 0;
+                itemsToForgePanels[i].transform.Find("ReadyToSell").gameObject.SetActive(false);
+                StartCoroutine(NotifHideUtil(i));
+                forgeSwipeAllowed[i] = true;
                 if (doubleProfitTime > 0f) {
                     AddGold(itemsToForge[i].SellPrice, false, true);
                 }
@@ -3902,9 +3907,13 @@ public class GameManager : MonoBehaviour {
     public void CloudSave() {
         if (FindObjectOfType<Leaderboards>() != null) {
             SaveGame();
-            EasyMobile.GameServices.SavedGames.OpenWithAutomaticConflictResolution(CloudSaveManager.SavedGameName, (savedGame, error) =>
-                EasyMobile.GameServices.SavedGames.WriteSavedGameData(savedGame, CloudSaveManager.Instance.ToBytes(SaveManager._saveData), (written, writeError) =>
-                    Toast.Instance.ShowToast(LocalizationText.GetText("SuccessKey"), 2f)));
+            EasyMobile.GameServices.SavedGames.OpenWithAutomaticConflictResolution(CloudSaveManager.SavedGameName, (savedGame, error) => {
+                if (error == null)
+                    EasyMobile.GameServices.SavedGames.WriteSavedGameData(savedGame, CloudSaveManager.Instance.ToBytes(SaveManager._saveData), (written, writeError) => {
+                        if (writeError == null)
+                            Toast.Instance.ShowToast(LocalizationText.GetText("SuccessKey"), 2f);
+                    });
+            });
         }
         else {
             Debug.Log("Leaderboards object null");

@@ -3,7 +3,7 @@ public class IdleTimer : MonoBehaviour {
 
     static double GetAndroidElapsedRealtime()
     {
-        AndroidJavaObject jo = new AndroidJavaObject("android.os.SystemClock");
+        using AndroidJavaObject jo = new AndroidJavaObject("android.os.SystemClock");
         long time = jo.CallStatic<long> ("elapsedRealtime") / 1000;
         return System.Convert.ToDouble (time);
     }
@@ -17,7 +17,7 @@ public class IdleTimer : MonoBehaviour {
     public static double GetIdleTime() {
 
         double lastUptime = System.Convert.ToDouble(SaveManager.GetString("LastSavedUptime", null));
-        double nowUptime = GetAndroidElapsedRealtime();
+        double nowUptime = GetElapsedTime();
         
         double d;
 
@@ -45,9 +45,9 @@ public class IdleTimer : MonoBehaviour {
 
     public static bool IsHacked() {
         double lastUptime = System.Convert.ToDouble(SaveManager.GetString("LastSavedUptime", null));
-        double nowUptime = GetAndroidElapsedRealtime();
+        double nowUptime = GetElapsedTime();
 
-        if(!SaveManager.HasKey("LastSavedUptime") || nowUptime < lastUptime) {
+        if(!SaveManager.HasKey("LastSavedUptime") || nowUptime < 0 || nowUptime < lastUptime) {
             return false;
         }
 
@@ -69,7 +69,11 @@ public class IdleTimer : MonoBehaviour {
     }
 
     public static double GetElapsedTime() {
+#if UNITY_IOS
+        return GetAppleElapsedRealtime();
+#else
         return GetAndroidElapsedRealtime();
+#endif
     }
 
 }

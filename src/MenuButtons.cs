@@ -59,6 +59,7 @@ public class MenuButtons : MonoBehaviour
 
     Coroutine                     tut1;
     Coroutine                     tut2;
+    Coroutine                     tut3;
 
     RectTransform                 actualBtn;
 
@@ -177,7 +178,8 @@ public class MenuButtons : MonoBehaviour
     IEnumerator DeactivatePanel()
     {
         yield return new WaitForSeconds(0.5f);
-        actualPanel.SetActive(false);
+        if (menusPanelDown)
+            actualPanel.SetActive(false);
     }
 
     IEnumerator SlidingController()
@@ -520,15 +522,15 @@ public class MenuButtons : MonoBehaviour
 
     public void PBB()
     {
-        tut2 = StartCoroutine(PowerUpsButtonBlink());
+        tut3 = StartCoroutine(PowerUpsButtonBlink());
         pBlink = true;
     }
 
     public void StopPBB()
     {
         pBlink = false;
-        if (tut2 != null)
-            StopCoroutine(tut2);
+        if (tut3 != null)
+            StopCoroutine(tut3);
         btn3.GetComponent<Image>().color = Color.white;
     }
 

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -88,10 +90,31 @@ public class SaveManager : MonoBehaviour
         using (var stream = new MemoryStream())
         {
             var formatter = new BinaryFormatter();
+            formatter.Binder = new SaveDataBinder();
             stream.Write(data, 0, data.Length);
             stream.Seek(0, SeekOrigin.Begin);
             var objectData = (SaveData)formatter.Deserialize(stream);
             return objectData;
+        }
+    }
+
+    /// <summary>
+    /// Lets a save be read back only as the types that SaveData holds.
+    /// </summary>
+    public class SaveDataBinder : SerializationBinder
+    {
+        static readonly Type[] saveTypes = { typeof(SaveData), typeof(MyDictionary<string, string>), typeof(MyDictionary<string, float>),
+            typeof(MyDictionary<string, int>), typeof(List<string>), typeof(List<float>), typeof(List<int>), typeof(List<PowerUp>),
+            typeof(List<Mission>), typeof(PowerUp), typeof(Mission), typeof(ForgeCraftEnumerations.PowerUpType), typeof(ForgeCraftEnumerations.MissionType) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(saveTypes, type) < 0)
+            {
+                throw new SerializationException("Not a type of the save: " + typeName);
+            }
+            return type;
         }
     }
 

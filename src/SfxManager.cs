@@ -52,6 +52,7 @@ public class SfxManager : MonoBehaviour {
     private void Awake() {
         if (Instance != null && Instance != this) {
             Destroy(gameObject);
+            return;
         }
         Instance = this;
     }

@@ -103,6 +103,7 @@ public class SmithManager : MonoBehaviour {
                     if (Physics.Raycast(ray, out hit) && hit.transform.tag == "ForgeFloor" && !MenuButtons.Instance.IsAnyPanelActive()) {
                         if (!cancelledAnimator) {
                             StopAllCoroutines();
+                            move = false;
                             animator.SetTrigger("Idle");
                             cancelledAnimator = true;
                             transform.position += Vector3.up * 2;

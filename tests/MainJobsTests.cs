@@ -1,6 +1,26 @@
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
+
+// A serializable type that the save doesn't hold: it tells when a save's reader builds it.
+[System.Serializable]
+public class ForeignToTheSave
+{
+    public static bool built;
+
+    [OnDeserialized]
+    void Built(StreamingContext context) => built = true;
+
+    public static byte[] Bytes()
+    {
+        var stream = new MemoryStream();
+        new BinaryFormatter().Serialize(stream, new ForeignToTheSave());
+        return stream.ToArray();
+    }
+}
 
 // Jobs 1-14 of the game, each through the player's scenes and commands.
 public class MainJobsTests : PlayerRun
@@ -69,6 +89,9 @@ public class MainJobsTests : PlayerRun
         Assert.False(Active("Canvas/Items/Item1/ReadyToSell"));
         Do("wait 30", "click GameManager.SellForgeItems", "wait 1");
         Assert.Equal("20", Text(Gold));
+        Assert.False(Active("Canvas/Items/Item1/ReadyToSell"));
+        Do("wait 30");
+        Assert.True(Active("Canvas/Items/Item1/ReadyToSell"));
     }
 
     [Fact]
@@ -123,6 +146,17 @@ public class MainJobsTests : PlayerRun
         Assert.Equal("0.5/s", Text("Canvas/HUD/GoldPerSec"));
         Do("wait 31");
         Assert.Equal("20", Text(Gold));
+
+        var left = SaveManager._saveData.PowerUps.Where(p => !p.IsBought && p.AffectedIndex < 0).Take(11).ToList();
+        SaveManager._saveData.PowerUps.ForEach(p => p.IsBought = !left.Contains(p));
+        Do("pause");
+        Player.Boot(prefs);
+        Do("click GameManager.TMP_ADDVERYMUCHGOLD", "click MenuButtons.ChoosePanel 3", "wait 2", "press Canvas/Actions/Improvements/Improvement10/Buy",
+            "wait 2", "press Canvas/Actions/Improvements/Improvement10/Buy", "wait 2");
+        Assert.Equal("---", Text("Canvas/Actions/Improvements/Improvement10/Name"));
+        double gold = GameManager.Instance.gold;
+        Assert.Contains("no active, interactable button", Do("press Canvas/Actions/Improvements/Improvement10/Buy"));
+        Assert.Equal(gold, GameManager.Instance.gold);
     }
 
     [Fact]
@@ -171,6 +205,8 @@ public class MainJobsTests : PlayerRun
         Do("wait 1");
         Assert.Equal("994", Text(Gold));
         Assert.True(GameManager.Instance.itemsToForge[1].Unlocked);
+        Assert.Throws<SerializationException>(() => SaveManager.FromBytes(ForeignToTheSave.Bytes()));
+        Assert.False(ForeignToTheSave.built);
     }
 
     [Fact]

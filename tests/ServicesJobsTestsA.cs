@@ -95,6 +95,8 @@ public class ServicesJobsTestsA : PlayerRun
         Assert.True(Active("Canvas/Actions/Shop"));
         Do("swipe 240 700 240 300", "wait 1");
         Assert.False(Active("Canvas/Actions/Shop"));
+        Do("press Canvas/Actions/SlideMenu", "wait 1", "press Canvas/Actions/SlideMenu", "wait 0.4", "press Canvas/Actions/SlideMenu", "wait 0.5");
+        Assert.True(Active("Canvas/Actions/Shop"));
         Do("click MenuButtons.OpenStatsPanel", "click MenuButtons.ShowHelp");
         Assert.Equal("Help", Text("Canvas/Actions/Menu/Help/Title"));
         Assert.False(Active("Canvas/Actions/Menu/Main"));

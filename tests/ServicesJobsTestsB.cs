@@ -30,6 +30,11 @@ public class ServicesJobsTestsB : PlayerRun
         Assert.Equal(Anvil, smith.position);
         Do("touch Floor", "wait 8");
         Assert.True(Vector3.Distance(new Vector3(0, 5.1f, 0), smith.position) < 0.01f);
+        UnityEngine.Random.InitState(1);
+        Do("click SettingsMenu.SwitchBlacksmithControl");
+        Host.Touch(Host.ScreenPointOf(Host.Find("Floor")), 60);
+        Do("wait 1.5");
+        Assert.Equal(7.1f, smith.position.y, 3);
     }
 
     [Fact]
@@ -100,6 +105,8 @@ public class ServicesJobsTestsB : PlayerRun
         Assert.Equal("1.23K", Text("Canvas/HUD/Gold"));
         Assert.Equal("5000", Text("Canvas/HUD/Rubies"));
         Assert.False(Active("Canvas/CloudSavePanel"));
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => CloudSaveManager.Instance.FromBytes(ForeignToTheSave.Bytes()));
+        Assert.False(ForeignToTheSave.built);
     }
 
     [Fact]
