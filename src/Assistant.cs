@@ -25,7 +25,7 @@ public class Assistant
         Hired = false;
     }
 
-    public Assistant( ForgeCraftEnumerations.ForgingLevel _level,  double _forgeSkill,  double _upgradePrice,  int _assistantLevel,  double _forgeSkillPowerUpsMultiplier,  double _ugradePricePowerUpsMultiplier, bool _hired)
+    public Assistant( ForgeCraftEnumerations.ForgingLevel _level,  double _forgeSkill,  double _upgradePrice,  int _assistantLevel,  double _forgeSkillPowerUpsMultiplier,  double _upgradePricePowerUpsMultiplier, bool _hired)
     {
         ForgingLevel = _level;
         ForgeSkillSet = _forgeSkill;
@@ -33,7 +33,7 @@ public class Assistant
         AssistantLevel = _assistantLevel;
 
         ForgeSkillPowerUpsMultiplier = _forgeSkillPowerUpsMultiplier;
-        UpgradePricePowerUpsMultiplier = _ugradePricePowerUpsMultiplier;
+        UpgradePricePowerUpsMultiplier = _upgradePricePowerUpsMultiplier;
 
         Hired = _hired;
     }

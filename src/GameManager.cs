@@ -2757,14 +2757,14 @@ public class GameManager : MonoBehaviour {
             return;
         }
 
-        string multjToString = currentUpgradeMultiplier.ToString();
+        string multiplierName = currentUpgradeMultiplier.ToString();
 
         for (int i = 0; i < recipesPanels.Length; i++) {
 
             if (itemsToForge[i].Unlocked) {
-                UpdatePrice(i + 1, Convert.ToInt16(multjToString.Substring(1)), "RecipesPanel");
+                UpdatePrice(i + 1, Convert.ToInt16(multiplierName.Substring(1)), "RecipesPanel");
                 recipesPanels[i].Find("Level").GetComponentInChildren<Text>().text = string.Format(LocalizationText.GetText("Level"), itemsToForge[i].UpgradeLevel);
-                recipesPanels[i].Find("Upgrade").GetComponentInChildren<Text>().text = LocalizationText.GetText("Upgrade") + multjToString;
+                recipesPanels[i].Find("Upgrade").GetComponentInChildren<Text>().text = LocalizationText.GetText("Upgrade") + multiplierName;
                 recipesPanels[i].Find("Info").GetComponent<Text>().text = string.Format(LocalizationText.GetText("Durability") + ": {0}\n" + LocalizationText.GetText("SellPrice") + ": {1}",
                                                                                         NumbersTools.Format(itemsToForge[i].Durability), NumbersTools.Format(itemsToForge[i].SellPrice));
             }
@@ -3487,8 +3487,8 @@ public class GameManager : MonoBehaviour {
             price = PlayerForgeSkillPriceWhileMaxMultiplier;
         }
         else {
-            string multjToString = currentUpgradeMultiplier.ToString();
-            reps = Convert.ToInt16(multjToString.Substring(1));
+            string multiplierName = currentUpgradeMultiplier.ToString();
+            reps = Convert.ToInt16(multiplierName.Substring(1));
             for (int i = 1; i < reps; i++) {
                 tmpPrice *= PLAYER_FORGE_SKILL_PRICE_MULTIPLIER;
                 price += tmpPrice;
@@ -3558,8 +3558,8 @@ public class GameManager : MonoBehaviour {
                     reps = AssistantRepsWhileMaxMultiplier[level - 1];
                 }
                 else {
-                    string multjToString = currentUpgradeMultiplier.ToString();
-                    reps = Convert.ToInt16(multjToString.Substring(1, (multjToString.Length - 1)));
+                    string multiplierName = currentUpgradeMultiplier.ToString();
+                    reps = Convert.ToInt16(multiplierName.Substring(1, (multiplierName.Length - 1)));
                     for (int i = 1; i < reps; i++) {
                         tmpPrice *= Assistant.PRICE_MULTIPLIER;
                         price += tmpPrice;
@@ -3745,8 +3745,8 @@ public class GameManager : MonoBehaviour {
                 reps = RecipeRepsWhileMaxMultiplier[level - 1];
             }
             else {
-                string multjToString = currentUpgradeMultiplier.ToString();
-                reps = Convert.ToInt16(multjToString.Substring(1, (multjToString.Length - 1)));
+                string multiplierName = currentUpgradeMultiplier.ToString();
+                reps = Convert.ToInt16(multiplierName.Substring(1, (multiplierName.Length - 1)));
                 for (int i = 1; i < reps; i++) {
                     tmpPrice *= ForgeItem.PRICE_MULTIPLIER;
                     price += tmpPrice;
@@ -4000,12 +4000,12 @@ public class GameManager : MonoBehaviour {
 
     //Schedules a test notification with the given texts
     public void TMP_ScheduleNotification(string title, string message) {
-        NotificationHandler.SheduleNotification(title, message, 5);
+        NotificationHandler.ScheduleNotification(title, message, 5);
     }
 
     //Schedules a test notification
     public void TMP_ScheduleNotification() {
-        NotificationHandler.SheduleNotification("MyClicker - Notification", "Test", 5);
+        NotificationHandler.ScheduleNotification("MyClicker - Notification", "Test", 5);
     }
 
     //Start a new fresh game

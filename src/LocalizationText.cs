@@ -7,8 +7,8 @@ public class LocalizationText : MonoBehaviour {
         return ScriptLocalization.Get(key);
     }
 
-    public static void SetLanguage(string langugage) {
-        LocalizationManager.CurrentLanguage = langugage;
+    public static void SetLanguage(string language) {
+        LocalizationManager.CurrentLanguage = language;
     }
 
     public static string GetLanguage() {

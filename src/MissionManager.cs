@@ -183,71 +183,71 @@ public class MissionManager : MonoBehaviour {
 
     private void AssignNewMissionDynamically(int index) {
         ForgeCraftEnumerations.MissionType type = GetNextMissionType();
-        double theshold = 0;
+        double threshold = 0;
         switch (type) {
             case ForgeCraftEnumerations.MissionType.MakeGold:
                 double bestGPS = StatsManager.mostGoldPerSecWithoutSellers > 2 ? StatsManager.mostGoldPerSecWithoutSellers : 2;
                 double timeFactor = (3600 * 3.5d) * GetDifficultyEnhancer();
 
-                theshold = bestGPS * timeFactor;
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = bestGPS * timeFactor;
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.SpendGold:
                 double bestGPS2 = StatsManager.mostGoldPerSecWithoutSellers > 2 ? StatsManager.mostGoldPerSecWithoutSellers : 2;
                 double timeFactor2 = (3600 * 3) * GetDifficultyEnhancer();
 
-                theshold = bestGPS2 * timeFactor2;
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = bestGPS2 * timeFactor2;
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.ReachGPS:
                 double bestGPS3 = StatsManager.mostGoldPerSec > 2 ? StatsManager.mostGoldPerSec : 2;
-                theshold = bestGPS3 * 10 * GetDifficultyEnhancer();
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), GameManager.Instance.goldPerSec, -1);
+                threshold = bestGPS3 * 10 * GetDifficultyEnhancer();
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), GameManager.Instance.goldPerSec, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.ReachNetWorth:
                 double maxNetWorthCurrent = StatsManager.mostNetWorth > 1000 ? StatsManager.mostNetWorth : 1000;
-                theshold = maxNetWorthCurrent * 5 * GetDifficultyEnhancer();
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), GameManager.Instance.GetWorth(), -1);
+                threshold = maxNetWorthCurrent * 5 * GetDifficultyEnhancer();
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), GameManager.Instance.GetWorth(), -1);
                 break;
             case ForgeCraftEnumerations.MissionType.BuyUnlockables:
                 if (GameManager.POWERUPS_QUANTITY - GameManager.Instance.unlockablesBought < 10) {
-                    theshold = (GameManager.POWERUPS_QUANTITY - GameManager.Instance.unlockablesBought);
+                    threshold = (GameManager.POWERUPS_QUANTITY - GameManager.Instance.unlockablesBought);
                 } else {
-                    theshold = System.Math.Ceiling((5 + completedMissionsCounters[type] * Random.Range(1, 3)) * GetDifficultyEnhancer());
+                    threshold = System.Math.Ceiling((5 + completedMissionsCounters[type] * Random.Range(1, 3)) * GetDifficultyEnhancer());
                 }
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.CoverDistance:
-                theshold = System.Math.Ceiling((2500 + completedMissionsCounters[type] * Random.Range(100, 301)) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((2500 + completedMissionsCounters[type] * Random.Range(100, 301)) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.Forge:
-                theshold = System.Math.Ceiling((250 + completedMissionsCounters[type] * Random.Range(5, 11) * 10) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((250 + completedMissionsCounters[type] * Random.Range(5, 11) * 10) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.JumperScore:
-                theshold = System.Math.Ceiling((30 + completedMissionsCounters[type] * Random.Range(2, 4) * 15) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((30 + completedMissionsCounters[type] * Random.Range(2, 4) * 15) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.PlayFor:
-                theshold = Random.Range(0.5f, 1.5f);
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = Random.Range(0.5f, 1.5f);
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.RunnerScore:
-                theshold = System.Math.Ceiling((100 + completedMissionsCounters[type] * Random.Range(2, 4) * 33) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((100 + completedMissionsCounters[type] * Random.Range(2, 4) * 33) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.Tap:
-                theshold = System.Math.Ceiling((1000 + completedMissionsCounters[type] * Random.Range(1, 6) * 100) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((1000 + completedMissionsCounters[type] * Random.Range(1, 6) * 100) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.UseSkill:
-                theshold = System.Math.Ceiling((3 + completedMissionsCounters[type] * Random.Range(2, 5)) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((3 + completedMissionsCounters[type] * Random.Range(2, 5)) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
             case ForgeCraftEnumerations.MissionType.SmithingScore:
-                theshold = System.Math.Ceiling((70 + completedMissionsCounters[type] * Random.Range(2, 4) * 25) * GetDifficultyEnhancer());
-                currentMissions[index] = new Mission(type, theshold, GetNextStringNameIndex((int)type), 0, -1);
+                threshold = System.Math.Ceiling((70 + completedMissionsCounters[type] * Random.Range(2, 4) * 25) * GetDifficultyEnhancer());
+                currentMissions[index] = new Mission(type, threshold, GetNextStringNameIndex((int)type), 0, -1);
                 break;
         }
         SingleMissionChangeLanguage(currentMissions[index]);

@@ -41,7 +41,7 @@ namespace NotificationSamples
             Schedule(LocalizationText.GetText("NotifTitle"), LocalizationText.GetText("NotifWeekIdle"), 7 * OneDaySeconds);
         }
 
-        public static void SheduleNotification(string title, string message, int seconds)
+        public static void ScheduleNotification(string title, string message, int seconds)
         {
             Schedule(title, message, seconds);
         }
