@@ -33,12 +33,12 @@ public class ColorTransition : MonoBehaviour
         StartCoroutine(ChangeColors(10, colors[Random.Range(0, 10)]));
     }
 
-    private IEnumerator ChangeColors(float delay, Color c1)
+    private IEnumerator ChangeColors(float delay, Color nextColor)
     {
         yield return new WaitForSecondsRealtime(delay);
         
         startColor = endColor;
-        endColor = c1;
+        endColor = nextColor;
         t = 0;
         StartCoroutine(ChangeColors(delay, colors[Random.Range(0, 10)]));
     }

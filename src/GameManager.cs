@@ -1483,23 +1483,23 @@ public class GameManager : MonoBehaviour {
 
         idleGold = 0;
 
-        double perkTime = 0;
+        double powerForgePerkTime = 0;
         if (SaveManager.HasKey("Perk2TimeLeft")) {
-            perkTime = Convert.ToDouble(SaveManager.GetString("Perk2TimeLeft"));
+            powerForgePerkTime = Convert.ToDouble(SaveManager.GetString("Perk2TimeLeft"));
         }
 
-        double powerPerkTime = 0;
+        double fastForgePerkTime = 0;
         if (SaveManager.HasKey("Perk4TimeLeft")) {
-            powerPerkTime = Convert.ToDouble(SaveManager.GetString("Perk4TimeLeft"));
+            fastForgePerkTime = Convert.ToDouble(SaveManager.GetString("Perk4TimeLeft"));
         }
 
         Debug.Log("Idletime: " + idleTime);
         Debug.Log("DoubleProfitTime: " + doubleProfitTime);
-        Debug.Log("Perk time left: " + perkTime);
+        Debug.Log("Perk time left: " + powerForgePerkTime);
 
-        bool twoDaysNotif = false;
+        bool offerDoubleIdleIncome = false;
         if (idleTime >= 86400 / 96) {
-            twoDaysNotif = true;
+            offerDoubleIdleIncome = true;
         }
 
         #endregion
@@ -1527,10 +1527,10 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        #region PerkTime
+        #region BothPerksTime
 
         int i = 0;
-        while (i < perkTime && (i < powerPerkTime) && (idleTime > 0 || doubleProfitTime > 0)) {
+        while (i < powerForgePerkTime && (i < fastForgePerkTime) && (idleTime > 0 || doubleProfitTime > 0)) {
             if (doubleProfitTime > 0) {
                 for (int j = 0; j < ownedAssistants.Length; j++) {
                     if (ownedAssistants[j].Hired && ownedSellers[j]) {
@@ -1552,10 +1552,10 @@ public class GameManager : MonoBehaviour {
 
         #endregion
 
-        #region PowerPerkTime
+        #region FastForgePerkTime
 
         int overlap = i;
-        while (i < powerPerkTime && (idleTime > 0 || doubleProfitTime > 0)) {
+        while (i < fastForgePerkTime && (idleTime > 0 || doubleProfitTime > 0)) {
             if (doubleProfitTime > 0) {
                 for (int j = 0; j < ownedAssistants.Length; j++) {
                     if (ownedAssistants[j].Hired && ownedSellers[j]) {
@@ -1577,10 +1577,10 @@ public class GameManager : MonoBehaviour {
 
         #endregion
 
-        #region PerkTime2
+        #region PowerForgePerkTime
 
         i = overlap;
-        while (i < perkTime && (idleTime > 0 || doubleProfitTime > 0)) {
+        while (i < powerForgePerkTime && (idleTime > 0 || doubleProfitTime > 0)) {
             if (doubleProfitTime > 0) {
                 for (int j = 0; j < ownedAssistants.Length; j++) {
                     if (ownedAssistants[j].Hired && ownedSellers[j]) {
@@ -1629,7 +1629,7 @@ public class GameManager : MonoBehaviour {
         if (idleGold > 0) {
             AddGold(idleGold);
 
-            if (twoDaysNotif) {
+            if (offerDoubleIdleIncome) {
                 ShowIdleIncomePanel(string.Format(LocalizationText.GetText("IdleIncome"), NumbersTools.Format(idleGold)) + "!\n" + LocalizationText.GetText("DoubleIdleIncomeQuestion"));
                 StartCoroutine(WaitForAdAvailable());
             }
@@ -2971,8 +2971,8 @@ public class GameManager : MonoBehaviour {
 
         CancelInvoke("ClosePrestigePanel");
 
-        double tmp = prestigeModifier * (((netWorth + gold) * 1) / 1000000000000);
-        prestigePanel.Find("Text").GetComponent<Text>().text = string.Format(LocalizationText.GetText("PrestigeWarning"), NumbersTools.Format(tmp));
+        double newPrestigeModifier = prestigeModifier * (((netWorth + gold) * 1) / 1000000000000);
+        prestigePanel.Find("Text").GetComponent<Text>().text = string.Format(LocalizationText.GetText("PrestigeWarning"), NumbersTools.Format(newPrestigeModifier));
 
         prestigePanel.gameObject.SetActive(true);
         prestigePanel.DOScale(1, 0.35f).SetEase(Ease.OutBack);
@@ -3028,22 +3028,22 @@ public class GameManager : MonoBehaviour {
         AchievementsManager.Instance.OnTap();
     
         forgeSlider.value = itemsToForgePanels[(int)currentlyForgedLevel].GetComponentInChildren<Slider>().value;
-        float x = forgeSlider.value;
-        float y;
+        float progressBefore = forgeSlider.value;
+        float progressGain;
         if (perks[(int)PerkId.ImmediateIncome].IsActive) {
-            y = (float)(playerForgeSkillValue * 3f / itemsToForge[(int)currentlyForgedLevel].Durability);
+            progressGain = (float)(playerForgeSkillValue * 3f / itemsToForge[(int)currentlyForgedLevel].Durability);
             forgeSlider.value += (float)(playerForgeSkillValue * 3f / itemsToForge[(int)currentlyForgedLevel].Durability);
             itemsToForgePanels[(int)currentlyForgedLevel].GetComponentInChildren<Slider>().value += (float)(playerForgeSkillValue * 3f / 
                                                                                                           itemsToForge[(int)currentlyForgedLevel].Durability);
         }
         else {
-            y = (float)(playerForgeSkillValue / itemsToForge[(int)currentlyForgedLevel].Durability);
+            progressGain = (float)(playerForgeSkillValue / itemsToForge[(int)currentlyForgedLevel].Durability);
             forgeSlider.value += (float)(playerForgeSkillValue / itemsToForge[(int)currentlyForgedLevel].Durability);
             itemsToForgePanels[(int)currentlyForgedLevel].GetComponentInChildren<Slider>().value += (float)(playerForgeSkillValue /
                                                                                                           itemsToForge[(int)currentlyForgedLevel].Durability);
         }
 
-        if (x + y >= 1f && x < 0.99f) {
+        if (progressBefore + progressGain >= 1f && progressBefore < 0.99f) {
             forgedCounter[(int)currentlyForgedLevel]++;
         }
 
@@ -3092,8 +3092,8 @@ public class GameManager : MonoBehaviour {
             MissionManager.Instance.OnItemForged();
 
             if (Input.touchCount > 0) {
-                Vector3 temp = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
-                Vector2 infoPosition = InfoCloud.WorldToCanvasPosition(mainCanvas, Camera.main, temp);
+                Vector3 touchWorldPosition = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+                Vector2 infoPosition = InfoCloud.WorldToCanvasPosition(mainCanvas, Camera.main, touchWorldPosition);
                 infoPosition += Vector2.up * 50;
                 InfoCloud.ShowIncomeCloud(NumbersTools.Format(earnedGold), infoPosition);
                 InfoCloud.ShowSparkles();
@@ -3131,10 +3131,10 @@ public class GameManager : MonoBehaviour {
         }
 
         currentUpgradeMultiplier = (UpgradeMultiplier)value;
-        UpgradeMultiplier tmp = (UpgradeMultiplier)(value == 0 ? 3 : value - 1);
+        UpgradeMultiplier previousMultiplier = (UpgradeMultiplier)(value == 0 ? 3 : value - 1);
 
-        BuyMultiplierButton.Shuffle(multiplierPanelAssistants.transform.Find(tmp.ToString()));
-        BuyMultiplierButton.Shuffle(multiplierPanelRecipes.transform.Find(tmp.ToString()));
+        BuyMultiplierButton.Shuffle(multiplierPanelAssistants.transform.Find(previousMultiplier.ToString()));
+        BuyMultiplierButton.Shuffle(multiplierPanelRecipes.transform.Find(previousMultiplier.ToString()));
 
         if (MaxRefresherCoroutine != null) {
             StopCoroutine(MaxRefresherCoroutine);
@@ -3158,10 +3158,10 @@ public class GameManager : MonoBehaviour {
 
     public void SetMaxUpgradeMultiplier() {
         currentUpgradeMultiplier = UpgradeMultiplier.MAX;
-        UpgradeMultiplier tmp = UpgradeMultiplier.x100;
+        UpgradeMultiplier previousMultiplier = UpgradeMultiplier.x100;
 
-        BuyMultiplierButton.Shuffle(multiplierPanelAssistants.transform.Find(tmp.ToString()));
-        BuyMultiplierButton.Shuffle(multiplierPanelRecipes.transform.Find(tmp.ToString()));
+        BuyMultiplierButton.Shuffle(multiplierPanelAssistants.transform.Find(previousMultiplier.ToString()));
+        BuyMultiplierButton.Shuffle(multiplierPanelRecipes.transform.Find(previousMultiplier.ToString()));
 
         if (MaxRefresherCoroutine == null && MenuButtons.Instance.IsAnyPanelActive()) {
             MaxRefresherCoroutine = StartCoroutine(MaxUpgradeMultiplierRefresher(MenuButtons.Instance.IsForgePanelActive()));
@@ -3241,14 +3241,14 @@ public class GameManager : MonoBehaviour {
             }
         }
         
-        Button[] buttons1 = recipesPanels.Select(
+        Button[] recipeButtons = recipesPanels.Select(
                 obj => obj.Find("Upgrade").GetComponent<Button>()).ToArray();
 
         while (true) {
             CountRecipesMaxPrices();
 
-            for (int i = 0; i < buttons1.Length; i++) {
-                buttons1[i].interactable = RecipeRepsWhileMaxMultiplier[i] > 0;
+            for (int i = 0; i < recipeButtons.Length; i++) {
+                recipeButtons[i].interactable = RecipeRepsWhileMaxMultiplier[i] > 0;
             }
             yield return new WaitForSecondsRealtime(0.5f);
         }
@@ -3278,11 +3278,11 @@ public class GameManager : MonoBehaviour {
             }
 
             case 2:
-            Button[] buttons1 = recipesPanels.Select(
+            Button[] recipeButtons = recipesPanels.Select(
                 obj => obj.Find("Upgrade").GetComponent<Button>()).ToArray();
             while (true) {
-                for (int i = 0; i < buttons1.Length; i++) {
-                    buttons1[i].interactable = CheckIfCanAffordItem(ForgeItem.PRICE_MULTIPLIER, itemsToForge[i].BuyPrice, gold, itemsToForge[i].Unlocked ? Int32.Parse(currentUpgradeMultiplier.ToString().TrimStart(new char[] { 'x' })) : 1);
+                for (int i = 0; i < recipeButtons.Length; i++) {
+                    recipeButtons[i].interactable = CheckIfCanAffordItem(ForgeItem.PRICE_MULTIPLIER, itemsToForge[i].BuyPrice, gold, itemsToForge[i].Unlocked ? Int32.Parse(currentUpgradeMultiplier.ToString().TrimStart(new char[] { 'x' })) : 1);
                 }
 
                 yield return new WaitForSecondsRealtime(1f);

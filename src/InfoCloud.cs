@@ -6,7 +6,7 @@ public class InfoCloud : MonoBehaviour {
     public static InfoCloud Instance { get; private set; }
 
     private static Text infoText;
-    private static Coroutine c;
+    private static Coroutine deactivateCoroutine;
     private static ParticleSystem sparks;
     private const int DIST = 10;
 
@@ -21,9 +21,9 @@ public class InfoCloud : MonoBehaviour {
 	}
 
 	public static void ShowIncomeCloud(string value, Vector2 pos) {
-        if(c != null)
-            Instance.StopCoroutine(c);
-        c = Instance.StartCoroutine(Deactivate());
+        if(deactivateCoroutine != null)
+            Instance.StopCoroutine(deactivateCoroutine);
+        deactivateCoroutine = Instance.StartCoroutine(Deactivate());
         infoText.transform.localPosition = new Vector3(pos.x + Random.Range(-DIST, DIST+1), pos.y + Random.Range(-DIST, DIST+1));
         infoText.gameObject.SetActive(true);
         infoText.text = "+" + value;

@@ -122,14 +122,14 @@ public class SfxManager : MonoBehaviour {
         currentAudioSource.Play();
     }
 
-    private void PlayRandomClip(AudioClip[] clip, float volume = 1f, float pitch = 1f) {
+    private void PlayRandomClip(AudioClip[] clips, float volume = 1f, float pitch = 1f) {
         if (AudioManager.soundMuted) {
             return;
         }
 
         currentAudioSource = AudioSourcePoolManager.Instance.Next();
         currentAudioSource.volume = volume;
-        currentAudioSource.clip = clip[Random.Range(0, clip.Length)];
+        currentAudioSource.clip = clips[Random.Range(0, clips.Length)];
         currentAudioSource.pitch = pitch;
         currentAudioSource.Play();
     }
