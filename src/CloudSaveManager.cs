@@ -64,8 +64,7 @@ public class CloudSaveManager : MonoBehaviour
             binFormatter.Binder = new SaveManager.SaveDataBinder();
             stream.Write(data, 0, data.Length);
             stream.Seek(0, SeekOrigin.Begin);
-            SaveManager.SaveData SaveData = (SaveManager.SaveData) binFormatter.Deserialize(stream);
-            return SaveData;
+            return (SaveManager.SaveData) binFormatter.Deserialize(stream);
         }
     }
 

@@ -1217,7 +1217,7 @@ public class GameManager : MonoBehaviour {
         }
 
         unlockablesBought = (short)SaveManager._saveData.PowerUps.Count(p => p.IsBought);
-        POWERUPS_QUANTITY = (short)SaveManager._saveData.PowerUps.Count;
+        POWERUPS_QUANTITY = SaveManager._saveData.PowerUps.Count;
 
         SetupPowerUpNamesArrays();
 
@@ -1997,7 +1997,7 @@ public class GameManager : MonoBehaviour {
         ChangePowerUpsLanguage();
 
         unlockablesBought = (short)SaveManager._saveData.PowerUps.Count(p => p.IsBought);
-        POWERUPS_QUANTITY = (short)SaveManager._saveData.PowerUps.Count;
+        POWERUPS_QUANTITY = SaveManager._saveData.PowerUps.Count;
 
         SaveManager._saveData.PowerUps = SaveManager._saveData.PowerUps.OrderBy(p => p.Price).ToList();
 
@@ -2591,7 +2591,7 @@ public class GameManager : MonoBehaviour {
             price += tmpPrice;
         }
 
-        constantUpgradesPanels[0].transform.Find("BuyPrice").GetComponentInChildren<Text>().text = "" + NumbersTools.Format(price);
+        constantUpgradesPanels[0].transform.Find("BuyPrice").GetComponentInChildren<Text>().text = NumbersTools.Format(price);
     }
     #endregion
 
@@ -2720,7 +2720,7 @@ public class GameManager : MonoBehaviour {
         string upgradeMultiplier = "x" + reps;
         constantUpgradesPanels[0].transform.Find("Upgrade").GetComponentInChildren<Text>().text = string.Format(LocalizationText.GetText("Upgr") + "\n{0}", upgradeMultiplier);
 
-        constantUpgradesPanels[0].transform.Find("BuyPrice").GetComponentInChildren<Text>().text = "" + NumbersTools.Format(totalPrice);
+        constantUpgradesPanels[0].transform.Find("BuyPrice").GetComponentInChildren<Text>().text = NumbersTools.Format(totalPrice);
     }
 
     /// <summary>
@@ -2851,7 +2851,7 @@ public class GameManager : MonoBehaviour {
 
                 oneTimePowerUpsPanels[index].Find("Name").GetComponent<Text>().text = SaveManager._saveData.PowerUps[j].Name;
                 oneTimePowerUpsPanels[index].Find("Description").GetComponent<Text>().text = SaveManager._saveData.PowerUps[j].Description;
-                oneTimePowerUpsPanels[index].Find("BuyPrice").GetComponentInChildren<Text>().text = "" + NumbersTools.Format(SaveManager._saveData.PowerUps[j].Price);
+                oneTimePowerUpsPanels[index].Find("BuyPrice").GetComponentInChildren<Text>().text = NumbersTools.Format(SaveManager._saveData.PowerUps[j].Price);
                 Button buyButton = oneTimePowerUpsPanels[index].Find("Buy").GetComponent<Button>();
                 int captured = j;
                 buyButton.onClick.RemoveAllListeners();
@@ -3637,8 +3637,8 @@ public class GameManager : MonoBehaviour {
             netWorth += SaveManager._saveData.PowerUps[i].Price;
             SaveManager._saveData.PowerUps[i].IsBought = true;
 
-            switch ((int)type) {
-                case (int)PowerUpType.Seller:
+            switch (type) {
+                case PowerUpType.Seller:
 
                     if (SaveManager.HasKey("Tutorial4") && !SaveManager.HasKey("Tutorial5") && SaveManager._saveData.PowerUps[i].AffectedIndex == 0) {
                         TutorialManager.SixthStep();
@@ -3650,35 +3650,35 @@ public class GameManager : MonoBehaviour {
                     itemsToForgePanels[SaveManager._saveData.PowerUps[i].AffectedIndex].transform.Find("Auto").gameObject.SetActive(true);
                     break;
 
-                case (int)PowerUpType.AssistantSkillMultiplier:
+                case PowerUpType.AssistantSkillMultiplier:
                     ownedAssistants[SaveManager._saveData.PowerUps[i].AffectedIndex].ForgeSkillPowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     RefreshAssistant(SaveManager._saveData.PowerUps[i].AffectedIndex);
                     CountGoldPerSec();
                     break;
 
-                case (int)PowerUpType.AssistantPriceMultiplier:
+                case PowerUpType.AssistantPriceMultiplier:
                     ownedAssistants[SaveManager._saveData.PowerUps[i].AffectedIndex].UpgradePricePowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     RefreshAssistant(SaveManager._saveData.PowerUps[i].AffectedIndex);
                     break;
 
-                case (int)PowerUpType.SellPriceMultiplier:
+                case PowerUpType.SellPriceMultiplier:
                     itemsToForge[SaveManager._saveData.PowerUps[i].AffectedIndex].SellPricePowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     RefreshRecipes();
                     CountGoldPerSec();
                     break;
 
-                case (int)PowerUpType.DurabilityMultiplier:
+                case PowerUpType.DurabilityMultiplier:
                     itemsToForge[SaveManager._saveData.PowerUps[i].AffectedIndex].DurabilityPowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     RefreshRecipes();
                     CountGoldPerSec();
                     break;
 
-                case (int)PowerUpType.PlayerForgeSkill:
+                case PowerUpType.PlayerForgeSkill:
                     playerForgeSkillValuePowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     RefreshPlayerForgeSkill();
                     break;
 
-                case (int)PowerUpType.SpeedUpSkillUpgrade:
+                case PowerUpType.SpeedUpSkillUpgrade:
                     if (SpeedUpSkillData.Available == false) {
                         SpeedUpSkillData.Available = true;
                         speedUpSkillButton.interactable = true;
@@ -3689,12 +3689,12 @@ public class GameManager : MonoBehaviour {
                     speedUpSkillButton.GetComponentInChildren<Text>().text = string.Format("x{0}", SpeedUpSkillData.Multiplier);
                     break;
 
-                case (int)PowerUpType.ItemBuyPriceMultiplier:
+                case PowerUpType.ItemBuyPriceMultiplier:
                     itemsToForge[SaveManager._saveData.PowerUps[i].AffectedIndex].BuyPricePowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     RefreshRecipes();
                     break;
 
-                case (int)PowerUpType.AllItemsSellPriceMultiplier:
+                case PowerUpType.AllItemsSellPriceMultiplier:
                     foreach (var item in itemsToForge) {
                         item.SellPricePowerUpsMultiplier *= SaveManager._saveData.PowerUps[i].Value;
                     }

@@ -303,9 +303,9 @@ public class MissionManager : MonoBehaviour {
             if (SaveManager.HasKey("Mission" + (i + 1) + "Type")) {
                 ForgeCraftEnumerations.MissionType type = (ForgeCraftEnumerations.MissionType)SaveManager.GetInt("Mission" + (i + 1) + "Type");
                 if (type == ForgeCraftEnumerations.MissionType.ReachGPS || type == ForgeCraftEnumerations.MissionType.ReachNetWorth || type == ForgeCraftEnumerations.MissionType.UpgradeTo) {
-                    currentMissions[i] = new Mission(type, System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "Threshold")), (int)SaveManager.GetInt("Mission" + (i + 1) + "NameStringIndex"), System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "StartingValue")), (int)SaveManager.GetInt("Mission" + (i + 1) + "Index"));
+                    currentMissions[i] = new Mission(type, System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "Threshold")), SaveManager.GetInt("Mission" + (i + 1) + "NameStringIndex"), System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "StartingValue")), SaveManager.GetInt("Mission" + (i + 1) + "Index"));
                 } else {
-                    currentMissions[i] = new Mission(type, System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "Threshold")), (int)SaveManager.GetInt("Mission" + (i + 1) + "NameStringIndex"), 0, -1);
+                    currentMissions[i] = new Mission(type, System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "Threshold")), SaveManager.GetInt("Mission" + (i + 1) + "NameStringIndex"), 0, -1);
                 }
                 currentMissions[i].ActualValue = System.Convert.ToDouble(SaveManager.GetString("Mission" + (i + 1) + "ActualValue"));
             } else {

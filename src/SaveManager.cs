@@ -93,8 +93,7 @@ public class SaveManager : MonoBehaviour
             formatter.Binder = new SaveDataBinder();
             stream.Write(data, 0, data.Length);
             stream.Seek(0, SeekOrigin.Begin);
-            var objectData = (SaveData)formatter.Deserialize(stream);
-            return objectData;
+            return (SaveData)formatter.Deserialize(stream);
         }
     }
 
