@@ -116,7 +116,7 @@ public class ForgeManager : MonoBehaviour
 
     public void OnItemUpgraded()
     {
-        if (forgeLevel == 9) return;
+        if (forgeLevel == FORGE_MAX_LEVEL) return;
 
         itemsUpgradedOnThisRun++;
         RefreshSlider(itemsUpgradedOnThisRun);
@@ -144,7 +144,7 @@ public class ForgeManager : MonoBehaviour
         RefreshLevelInfo();
         RefreshSlider(0);
         GameManager.Instance.RefreshRecipes();
-        if (forgeLevel == 9)
+        if (forgeLevel == FORGE_MAX_LEVEL)
         {
             slider.value = 1;
             percentInfo.text = "100%";
@@ -185,7 +185,7 @@ public class ForgeManager : MonoBehaviour
 
     private IEnumerator Test()
     {
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < FORGE_MAX_LEVEL; i++)
         {
             yield return new WaitForSeconds(3);
             DumpStructure(i);

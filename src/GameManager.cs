@@ -677,7 +677,7 @@ public class GameManager : MonoBehaviour {
         rubies = 0;
         doubleProfitTime = 0f;
         netWorth = 0f;
-        currentUpgradeMultiplier = 0;
+        currentUpgradeMultiplier = UpgradeMultiplier.x1;
 
         prestigeModifier = 1;
         prestigeThreshold = 10000000000000;
@@ -790,7 +790,7 @@ public class GameManager : MonoBehaviour {
         rubies = SaveManager.GetInt("Rubies", rubies);
         doubleProfitTime = SaveManager.GetFloat("DoubleProfitTime", 0f);
         netWorth = 0f;
-        currentUpgradeMultiplier = 0;
+        currentUpgradeMultiplier = UpgradeMultiplier.x1;
 
         prestigeModifier = Convert.ToDouble(SaveManager.GetString("PrestigeModifier"));
         prestigeThreshold = Convert.ToDouble(SaveManager.GetString("PrestigeThreshold"));
@@ -934,7 +934,7 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        for (int i = 0; i < 3; i++) {
+        for (int i = 0; i < MissionManager.MISSIONS_NUMBER; i++) {
             if (MissionManager.Instance.currentMissions[i] != null) {
                 if (MissionManager.Instance.currentMissions[i].Type == MissionType.ReachGPS || MissionManager.Instance.currentMissions[i].Type == MissionType.ReachNetWorth || MissionManager.Instance.currentMissions[i].Type == MissionType.UpgradeTo) {
                     SaveManager.SetString(string.Format("Mission{0}StartingValue", i + 1), MissionManager.Instance.currentMissions[i].StartingValue.ToString());
@@ -961,7 +961,7 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        for (int i = 0; i < PERKS_QUANTITY; i++) {
+        for (int i = 0; i < AchievementsManager.ACHIEVEMENTS_QUANTITY; i++) {
             SaveManager.SetInt(string.Format("Achievement{0}Level", i), AchievementsManager.Instance.achievements[i].level);
             SaveManager.SetString(string.Format("Achievement{0}Value", i), AchievementsManager.Instance.achievements[i].value.ToString());
         }
@@ -1788,7 +1788,7 @@ public class GameManager : MonoBehaviour {
         int cnt = 0;
         int cntWithRecipes = 5;
         int levelDifference = 0;
-        double[] itemCost = { 2, 1.8, 1.7, 1.6, 1.5, 1.4, 1.3, PLAYER_FORGE_SKILL_PRICE_MULTIPLIER, 1.1, 1 }; //price multiplier of certain item
+        double[] itemCost = { 2, 1.8, 1.7, 1.6, 1.5, 1.4, 1.3, 1.2, 1.1, 1 }; //price multiplier of certain item
         Enum[] types = { PowerUpType.AssistantPriceMultiplier, PowerUpType.AssistantSkillMultiplier, PowerUpType.DurabilityMultiplier,
                             PowerUpType.ItemBuyPriceMultiplier, PowerUpType.SellPriceMultiplier };
         
@@ -1866,7 +1866,7 @@ public class GameManager : MonoBehaviour {
         int cnt = 0;
         int cntWithRecipes = 5;
         int levelDifference = 0;
-        double[] itemCost = { 2, 1.8, 1.7, 1.6, 1.5, 1.4, 1.3, PLAYER_FORGE_SKILL_PRICE_MULTIPLIER, 1.1, 1 }; //price multiplier of certain item
+        double[] itemCost = { 2, 1.8, 1.7, 1.6, 1.5, 1.4, 1.3, 1.2, 1.1, 1 }; //price multiplier of certain item
         Enum[] types = { PowerUpType.AssistantPriceMultiplier, PowerUpType.AssistantSkillMultiplier, PowerUpType.DurabilityMultiplier,
                             PowerUpType.ItemBuyPriceMultiplier, PowerUpType.SellPriceMultiplier };
 
@@ -3125,13 +3125,13 @@ public class GameManager : MonoBehaviour {
     /// </param>
     public void SetUpgradeMultiplier(int value) {
 
-        if (value > 2) {
+        if (value > (int)UpgradeMultiplier.x100) {
             SetMaxUpgradeMultiplier();
             return;
         }
 
         currentUpgradeMultiplier = (UpgradeMultiplier)value;
-        UpgradeMultiplier previousMultiplier = (UpgradeMultiplier)(value == 0 ? 3 : value - 1);
+        UpgradeMultiplier previousMultiplier = (UpgradeMultiplier)(value == 0 ? (int)UpgradeMultiplier.MAX : value - 1);
 
         BuyMultiplierButton.Shuffle(multiplierPanelAssistants.transform.Find(previousMultiplier.ToString()));
         BuyMultiplierButton.Shuffle(multiplierPanelRecipes.transform.Find(previousMultiplier.ToString()));

@@ -423,7 +423,7 @@ public class MenuButtons : MonoBehaviour
     {
         ratio = Screen.height / 800f;
         if (bannerEnabled)
-            ratio *= 0.9216563f;
+            ratio *= BannerManager.MaxAnchorYPositionWithBanner;
         actionsPanelDownPosY = -175 * ratio;
         actionsPanelUpPosY = 225 * ratio;
         if(isIPhoneX)

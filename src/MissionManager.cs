@@ -159,7 +159,7 @@ public class MissionManager : MonoBehaviour {
         Transform parent = GameObject.Find("Canvas").transform;
         Vector3 targetPos = GameObject.Find("RubyTarget").transform.localPosition;
         if (BannerManager.BannerEnabled) {
-            targetPos = new Vector3(targetPos.x, targetPos.y * (1 - 0.0783437f), targetPos.z);
+            targetPos = new Vector3(targetPos.x, targetPos.y * BannerManager.MaxAnchorYPositionWithBanner, targetPos.z);
         }
         for (int i = 0; i < rubies; i++) {
             Transform t = Instantiate(rubyPrefab, mPanel[index].Find("Ruby").position, Quaternion.Euler(0f, 0f, 0f), parent);

@@ -179,9 +179,9 @@ public class RunnerManager : MonoBehaviour {
 
     void GameOverScreen()
     {
-        if(GameManager.GoldPerSecondWithoutSellers < 5)
+        if(GameManager.GoldPerSecondWithoutSellers < PRIZE_THRESHOLD)
         {
-            wonGold = 5 * score * 4.8;
+            wonGold = PRIZE_THRESHOLD * score * 4.8;
         }else
         wonGold = GameManager.GoldPerSecondWithoutSellers*score*4.8;
         RunnerLinker.distance = distance;

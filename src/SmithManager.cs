@@ -80,15 +80,15 @@ public class SmithManager : MonoBehaviour {
                         currentTouchMove = StartCoroutine(Move(new Vector3(hit.point.x, 5.1f, hit.point.z), Action.Idle));
                     }
                     else if (hit.transform.tag == "ForgeAnvil") {
-                        currentTouchMove = StartCoroutine(Move(actionPoints[0], Action.Forging));
+                        currentTouchMove = StartCoroutine(Move(actionPoints[(int)Action.Forging], Action.Forging));
                         StopCoroutine(targetReachedCoroutine);
                     }
                     else if (hit.transform.tag == "ForgeBucket") {
-                        currentTouchMove = StartCoroutine(Move(actionPoints[1], Action.Cooling));
+                        currentTouchMove = StartCoroutine(Move(actionPoints[(int)Action.Cooling], Action.Cooling));
                         StopCoroutine(targetReachedCoroutine);
                     }
                     else if (hit.transform.tag == "ForgeFurnace") {
-                        currentTouchMove = StartCoroutine(Move(actionPoints[2], Action.Heating));
+                        currentTouchMove = StartCoroutine(Move(actionPoints[(int)Action.Heating], Action.Heating));
                         StopCoroutine(targetReachedCoroutine);
                     }                    
                 }
