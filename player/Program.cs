@@ -1,4 +1,4 @@
-// The player: the host that does the engine's part (see DESIGN.md). It builds the scenes, runs the
+// The player: the host that does the engine's part (see README.md). It builds the scenes, runs the
 // frames and passes the commands on as the scene's buttons, touches and the device would.
 using System;
 using System.Globalization;

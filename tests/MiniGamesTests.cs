@@ -1,6 +1,6 @@
 using Xunit;
 
-// Job 20: the mini-games, from the main scene and back with their gold.
+// The mini-games, from the main scene and back with their gold.
 public class MiniGamesTests : PlayerRun
 {
     [Fact]

@@ -6,9 +6,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 23-33 (blacksmith, tickets, shop, ads, leaderboards, cloud save, notifications, prompts, touch
-// effects, the author's test handlers), each through the player's scenes and commands.
-public class ServicesJobsTestsB : PlayerRun
+// The blacksmith, tickets, shop, ads, leaderboards, cloud save, notifications, prompts, touch effects and
+// the author's test handlers, each through the player's scenes and commands.
+public class BlacksmithStoreAndServicesTests : PlayerRun
 {
     static readonly Vector3 Anvil = new Vector3(2.75f, 5.1f, .45f);
 

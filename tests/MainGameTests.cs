@@ -22,8 +22,9 @@ public class ForeignToTheSave
     }
 }
 
-// Jobs 1-14 of the game, each through the player's scenes and commands.
-public class MainJobsTests : PlayerRun
+// Forging, selling, recipes, assistants, improvements, perks, prestige, saving and idle income, each
+// through the player's scenes and commands.
+public class MainGameTests : PlayerRun
 {
     const string Gold = "Canvas/HUD/Gold";
 

@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 15-22 and 31 (missions, achievements, statistics, gifts, menu, settings, back key), each through
-// the player's scenes and commands.
-public class ServicesJobsTestsA : PlayerRun
+// Missions, achievements, statistics, gifts, menu, settings and the back key, each through the player's
+// scenes and commands.
+public class MissionsGiftsAndMenuTests : PlayerRun
 {
     const string Rubies = "Canvas/HUD/Rubies";
 
